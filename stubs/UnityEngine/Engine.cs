@@ -54,7 +54,6 @@ namespace UnityEngine
         internal static int s_Defer, s_Frame;   // s_Defer > 0: a scene is being built or a clone made, Awake waits
         static bool s_InFrame, s_EndOfFrame, s_Dirty;
         static string s_PendingScene;
-        internal static string s_SceneName;
 
         public static void RegisterScene(string name, Action build) { s_Scenes[name] = build; }
 
@@ -71,7 +70,6 @@ namespace UnityEngine
             }
             PlayerPrefs.EnsureLoaded();
             foreach (GameObject r in s_Roots.ToArray()) if (!r.m_DontDestroy) DestroyNow(r);
-            s_SceneName = name;
             s_Defer++;
             try { build(); }
             catch (Exception e) { LogException(e, "building scene " + name); }
@@ -205,7 +203,7 @@ namespace UnityEngine
             foreach (Coroutine c in s_Routines) c.m_Done = true;
             s_Roots.Clear(); s_Updates.Clear(); s_LateUpdates.Clear(); s_Starts.Clear();
             s_Routines.Clear(); s_ToDestroy.Clear(); s_Loads.Clear();
-            s_PendingScene = null; s_SceneName = null;
+            s_PendingScene = null;
             s_Defer = 0; s_Frame = 0; s_Dirty = false;
             QuitRequested = false;
             Physics.Clear(); Animation.s_All.Clear(); Camera.s_All.Clear();
@@ -549,7 +547,7 @@ namespace UnityEngine
             for (Type k = type; k != null && k != typeof(Object); k = k.BaseType)
                 foreach (FieldInfo f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
                     if (Serializable(f.FieldType)) list.Add(f);
                 }

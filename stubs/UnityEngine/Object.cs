@@ -89,7 +89,6 @@ namespace UnityEngine
         public Transform transform => m_Transform;
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => m_ActiveInHierarchy;
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -148,12 +147,6 @@ namespace UnityEngine
             if (!includeInactive && !go.m_ActiveInHierarchy) return;
             foreach (Component c in go.m_Components) if (c is T t && !c.m_Destroyed) list.Add(t);
             foreach (Transform child in go.m_Transform.m_Children) Collect(child.m_GameObject, includeInactive, list);
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            T[] all = GetComponentsInChildren<T>(false);
-            return all.Length > 0 ? all[0] : default(T);
         }
 
         // "/a/b/c" is anchored at a root; "a/b" matches anywhere; a bare name finds any active object with that name.
@@ -227,8 +220,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
-        public bool CompareTag(string t) => m_GameObject.tag == t;
     }
 
     public class Behaviour : Component

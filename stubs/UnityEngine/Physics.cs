@@ -204,10 +204,9 @@ namespace UnityEngine
                 {
                     Collider b = s_Live[j];
                     if (b.m_Min.Y > a.m_Max.Y || b.m_Max.Y < a.m_Min.Y || b.m_Min.Z > a.m_Max.Z || b.m_Max.Z < a.m_Min.Z) continue;
-                    if (ReferenceEquals(a.m_GameObject, b.m_GameObject)) continue;
+                    if (ReferenceEquals(a.m_GameObject, b.m_GameObject) || !Overlap(a, b)) continue;
                     GameObject ba = Body(a);
                     if (ba != null && ReferenceEquals(ba, Body(b))) continue;
-                    if (!Overlap(a, b)) continue;
                     bool order = a.m_Id < b.m_Id;
                     s_Now[order ? ((long)a.m_Id << 32) | (uint)b.m_Id : ((long)b.m_Id << 32) | (uint)a.m_Id] = order ? new Pair { A = a, B = b } : new Pair { A = b, B = a };
                 }
@@ -231,7 +230,8 @@ namespace UnityEngine
                 c.m_BodyStep = s_StepNo;
                 c.m_Body = null;
                 for (Transform t = c.transform; t != null && c.m_Body == null; t = t.m_Parent)
-                    if (t.m_GameObject.GetComponent<Rigidbody>() != null) c.m_Body = t.m_GameObject;
+                    foreach (Component k in t.m_GameObject.m_Components)
+                        if (k is Rigidbody && !k.m_Destroyed) { c.m_Body = t.m_GameObject; break; }
             }
             return c.m_Body;
         }
@@ -274,23 +274,34 @@ namespace UnityEngine
             return SN.Vector3.DistanceSquared(s.m_C, closest) <= s.m_R * s.m_R;
         }
 
-        // Separating-axis test of two oriented boxes (3 + 3 face axes, 9 edge cross products).
+        // Separating-axis test of two oriented boxes (3 + 3 face axes, 9 edge cross products), in a's frame.
         static bool BoxBox(Collider a, Collider b)
         {
-            SN.Vector3 t = b.m_C - a.m_C;
-            for (int k = 0; k < 15; k++)
-            {
-                SN.Vector3 l = k < 3 ? a.Axis(k) : k < 6 ? b.Axis(k - 3) : SN.Vector3.Cross(a.Axis((k - 6) / 3), b.Axis((k - 6) % 3));
-                if (l.LengthSquared() < 1e-8f) continue;
-                float ra = 0f, rb = 0f;
-                for (int i = 0; i < 3; i++)
-                {
-                    ra += a.Half(i) * Math.Abs(SN.Vector3.Dot(a.Axis(i), l));
-                    rb += b.Half(i) * Math.Abs(SN.Vector3.Dot(b.Axis(i), l));
-                }
-                if (Math.Abs(SN.Vector3.Dot(t, l)) > ra + rb) return false;
-            }
-            return true;
+            SN.Vector3 A0 = a.m_A0, A1 = a.m_A1, A2 = a.m_A2, B0 = b.m_A0, B1 = b.m_A1, B2 = b.m_A2, d = b.m_C - a.m_C;
+            float a0 = a.m_H.X, a1 = a.m_H.Y, a2 = a.m_H.Z, b0 = b.m_H.X, b1 = b.m_H.Y, b2 = b.m_H.Z;
+            float t0 = SN.Vector3.Dot(d, A0), t1 = SN.Vector3.Dot(d, A1), t2 = SN.Vector3.Dot(d, A2);
+            float r00 = SN.Vector3.Dot(A0, B0), r01 = SN.Vector3.Dot(A0, B1), r02 = SN.Vector3.Dot(A0, B2);
+            float r10 = SN.Vector3.Dot(A1, B0), r11 = SN.Vector3.Dot(A1, B1), r12 = SN.Vector3.Dot(A1, B2);
+            float r20 = SN.Vector3.Dot(A2, B0), r21 = SN.Vector3.Dot(A2, B1), r22 = SN.Vector3.Dot(A2, B2);
+            const float e = 1e-6f;
+            float q00 = Math.Abs(r00) + e, q01 = Math.Abs(r01) + e, q02 = Math.Abs(r02) + e;
+            float q10 = Math.Abs(r10) + e, q11 = Math.Abs(r11) + e, q12 = Math.Abs(r12) + e;
+            float q20 = Math.Abs(r20) + e, q21 = Math.Abs(r21) + e, q22 = Math.Abs(r22) + e;
+            return !(Math.Abs(t0) > a0 + b0 * q00 + b1 * q01 + b2 * q02
+                || Math.Abs(t1) > a1 + b0 * q10 + b1 * q11 + b2 * q12
+                || Math.Abs(t2) > a2 + b0 * q20 + b1 * q21 + b2 * q22
+                || Math.Abs(t0 * r00 + t1 * r10 + t2 * r20) > b0 + a0 * q00 + a1 * q10 + a2 * q20
+                || Math.Abs(t0 * r01 + t1 * r11 + t2 * r21) > b1 + a0 * q01 + a1 * q11 + a2 * q21
+                || Math.Abs(t0 * r02 + t1 * r12 + t2 * r22) > b2 + a0 * q02 + a1 * q12 + a2 * q22
+                || Math.Abs(t2 * r10 - t1 * r20) > a1 * q20 + a2 * q10 + b1 * q02 + b2 * q01
+                || Math.Abs(t2 * r11 - t1 * r21) > a1 * q21 + a2 * q11 + b0 * q02 + b2 * q00
+                || Math.Abs(t2 * r12 - t1 * r22) > a1 * q22 + a2 * q12 + b0 * q01 + b1 * q00
+                || Math.Abs(t0 * r20 - t2 * r00) > a0 * q20 + a2 * q00 + b1 * q12 + b2 * q11
+                || Math.Abs(t0 * r21 - t2 * r01) > a0 * q21 + a2 * q01 + b0 * q12 + b2 * q10
+                || Math.Abs(t0 * r22 - t2 * r02) > a0 * q22 + a2 * q02 + b0 * q11 + b1 * q10
+                || Math.Abs(t1 * r00 - t0 * r10) > a0 * q10 + a1 * q00 + b1 * q22 + b2 * q21
+                || Math.Abs(t1 * r01 - t0 * r11) > a0 * q11 + a1 * q01 + b0 * q22 + b2 * q20
+                || Math.Abs(t1 * r02 - t0 * r12) > a0 * q12 + a1 * q02 + b0 * q21 + b1 * q20);
         }
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledTime => (float)s_Unscaled;
         public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup => (float)s_Unscaled;
         public static int frameCount => Engine.s_Frame;
         public static float timeScale { get => s_Scale; set => s_Scale = value < 0f ? 0f : value; }
 
@@ -124,7 +123,6 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isPlaying => true;
-        public static string loadedLevelName => Engine.s_SceneName;
         public static void LoadLevel(string name) => Engine.LoadLater(name);
         public static AsyncOperation LoadLevelAsync(string name) => Engine.LoadAsync(name);
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);

@@ -92,8 +92,6 @@ namespace UnityEngine
             return m_Children[index];
         }
 
-        public int GetSiblingIndex() => m_Parent == null ? Engine.s_Roots.IndexOf(m_GameObject) : m_Parent.m_Children.IndexOf(this);
-
         // Children, inactive ones included (a snapshot, so the loop may reparent them).
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
@@ -146,14 +144,6 @@ namespace UnityEngine
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
         public void Translate(Vector3 translation) => position = position + rotation * translation;
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-
-        public Vector3 TransformPoint(Vector3 p) => new Vector3(SN.Vector3.Transform(p.Num, World));
-        public Vector3 InverseTransformPoint(Vector3 p)
-        {
-            SN.Matrix4x4.Invert(World, out SN.Matrix4x4 inv);
-            return new Vector3(SN.Vector3.Transform(p.Num, inv));
-        }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
     }
 
     public sealed class RectTransform : Transform
