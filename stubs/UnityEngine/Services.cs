@@ -122,7 +122,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static bool isPlaying => true;
         public static void LoadLevel(string name) => Engine.LoadLater(name);
         public static AsyncOperation LoadLevelAsync(string name) => Engine.LoadAsync(name);
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
