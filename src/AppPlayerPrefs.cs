@@ -20,7 +20,8 @@ public static class AppPlayerPrefs {
 	}
 
 	/// <summary>
-	/// "EN" until a language is chosen; the choice is saved at once so it survives a restart.
+	/// "EN" until a language is chosen; the choice is saved with the other values, so it survives a
+	/// restart.
 	/// </summary>
 	public static string language {
 		get {
@@ -29,7 +30,6 @@ public static class AppPlayerPrefs {
 		}
 		set {
 			PlayerPrefs.SetString(LANGUAGE_KEY, value);
-			PlayerPrefs.Save();
 		}
 	}
 }

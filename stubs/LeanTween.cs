@@ -83,7 +83,7 @@ public static class LeanTween {
 			try {
 				done = tween.tick(dt);
 			} catch (Exception e) {
-				Debug.LogError("LeanTween: tween " + tween.id + " stopped: " + e);
+				Debug.LogError("LeanTween: tween " + tween.id + " stopped: " + e.GetType().Name + ": " + e.Message);
 				done = true;
 			}
 			if (!done) {
@@ -94,7 +94,7 @@ public static class LeanTween {
 				try {
 					tween.onComplete();
 				} catch (Exception e) {
-					Debug.LogError("LeanTween: onComplete of tween " + tween.id + " failed: " + e);
+					Debug.LogError("LeanTween: onComplete of tween " + tween.id + " failed: " + e.GetType().Name + ": " + e.Message);
 				}
 			}
 		}
