@@ -9,6 +9,9 @@ public class BuildingsGUI : Gui
 
     // Atributos
 
+    // Ids que los botones pasan a Build(int), decodificados en Character.waitBuild.
+    public enum BUILDS { CAMPFIRE, WELL, BRIDGE }
+
     // Costes de materiales
     public Text campfire_mat0;
     public Text well_mat0, well_mat1;

@@ -834,39 +834,39 @@ public class Character : MonoBehaviour {
 		anim.CrossFade ("PickUp2");
 		anim.CrossFadeQueued ("Idle");
 		String tree_name=string.Empty;
-		if(id_tree==(int)PlantTreesGUI.TREES.PINE){
+		if(id_tree==(int)SeedsTreeGUI.TREES.PINE){
 			// Range excludes its upper bound, so this picks Pine1 or Pine2. The Encine call below
 			// picks Encine1 to Encine3.
 			tree_name="Pine"+UnityEngine.Random.Range(1,3);
 			MainActivity.getInstance().removeNumObject("Pinion",1);
 			WishActivity.getInstance().updateCondition(2,1,1);
 			WishActivity.getInstance().updateCondition(2,17,1);
-		}else if(id_tree==(int)PlantTreesGUI.TREES.ENCINE){
+		}else if(id_tree==(int)SeedsTreeGUI.TREES.ENCINE){
 			tree_name="Encine"+UnityEngine.Random.Range(1,4);
 			MainActivity.getInstance().removeNumObject("Acorn",1);
 			WishActivity.getInstance().updateCondition(2,8,1);
-		}else if(id_tree==(int)PlantTreesGUI.TREES.BUSH){
+		}else if(id_tree==(int)SeedsTreeGUI.TREES.BUSH){
 			tree_name="Bush";
 			MainActivity.getInstance().removeNumObject("Berry",1);
 			WishActivity.getInstance().updateCondition(2,13,1);
-		}else if(id_tree==(int)PlantTreesGUI.TREES.CHERRY){
+		}else if(id_tree==(int)SeedsTreeGUI.TREES.CHERRY){
 			tree_name="Cherry_tree";
 			MainActivity.getInstance().removeNumObject("Cherry",1);
 			if(!MainActivity.getInstance().checkCraftRecipe("Pie") && AppPlayerPrefs.getValue("Oven_enabled",AppPlayerPrefs.PARAM_TYPE.INT)=="1"){
 				MainActivity.getInstance().enableCraftRecipe("Pie");
 			}
 		}
-		else if(id_tree == (int)PlantTreesGUI.FLOWERS.DAISY)
+		else if(id_tree == (int)SeedsTreeGUI.FLOWERS.DAISY)
 		{
             tree_name = "Daisy";
             MainActivity.getInstance().removeNumObject("Daisy", 1);
         }
-        else if (id_tree == (int)PlantTreesGUI.FLOWERS.ROSE)
+        else if (id_tree == (int)SeedsTreeGUI.FLOWERS.ROSE)
         {
             tree_name = "Rose";
             MainActivity.getInstance().removeNumObject("Rose", 1);
         }
-        else if (id_tree == (int)PlantTreesGUI.FLOWERS.BLUE_TEAR)
+        else if (id_tree == (int)SeedsTreeGUI.FLOWERS.BLUE_TEAR)
         {
             tree_name = "Blue_tear";
             MainActivity.getInstance().removeNumObject("Blue_tear", 1);
@@ -945,7 +945,7 @@ public class Character : MonoBehaviour {
 			yield return new WaitForEndOfFrame();
 		}
 		String build_name=string.Empty;
-		if(id_build==(int)BuildsGUI.BUILDS.CAMPFIRE){
+		if(id_build==(int)BuildingsGUI.BUILDS.CAMPFIRE){
 			build_name="Campfire";
 			WishActivity.getInstance().updateCondition(0,7,1);
 			for(int i=0;i<MainActivity.getInstance().builds_manager.Campfire.materials[0].Count;i++){
@@ -954,13 +954,13 @@ public class Character : MonoBehaviour {
 			if(!MainActivity.getInstance().checkCraftRecipe("Torch")){
 				MainActivity.getInstance().enableCraftRecipe("Torch");
 			}
-		}else if(id_build==(int)BuildsGUI.BUILDS.WELL){
+		}else if(id_build==(int)BuildingsGUI.BUILDS.WELL){
 			build_name="Well";
 			WishActivity.getInstance().updateCondition(0,3,1);
 			for(int i=0;i<MainActivity.getInstance().builds_manager.Well.materials[0].Count;i++){
 				MainActivity.getInstance().removeNumObject(MainActivity.getInstance().builds_manager.Well.materials[0][i].key, MainActivity.getInstance().builds_manager.Well.materials[0][i].number);
 			}
-		}else if(id_build==(int)BuildsGUI.BUILDS.BRIDGE){
+		}else if(id_build==(int)BuildingsGUI.BUILDS.BRIDGE){
 			build_name="Bridge";
 			for(int i=0;i<MainActivity.getInstance().builds_manager.Bridge.materials[0].Count;i++){
 				MainActivity.getInstance().removeNumObject(MainActivity.getInstance().builds_manager.Bridge.materials[0][i].key, MainActivity.getInstance().builds_manager.Bridge.materials[0][i].number);

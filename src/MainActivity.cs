@@ -55,6 +55,10 @@ public class MainActivity : Activity {
     public int spell_selected = 1;
 
     public bool b_christmas;
+
+    // spell_selected es 1..4, en el orden de Character.Spell y de spells_cost.
+    public enum SPELLS { SPELL_ELECTRO = 1, SPELL_FIRE, SPELL_FROG, SPELL_ICE }
+
     public static MainActivity getInstance() {
 		if(_instance == null) {
 			// Creates a fresh host object only when no instance was assigned; nothing in this
@@ -410,7 +414,7 @@ public class MainActivity : Activity {
     /// Adds to a stored counter; most keys are clamped to 0..MAX_NUMBER_UNIQUE_OBJECT and some also
     /// update goals. Returns the new stored value.
     /// </summary>
-    public int addNumObject(string key, int num, bool b_show_counter = true) {
+    public int addNumObject(string key, int num = 1, bool b_show_counter = true) {
 
         if(key == "Crystal") {
             //comprueba capacidad Altar
@@ -478,7 +482,7 @@ public class MainActivity : Activity {
         return val;
     }
 
-    public int removeNumObject(string key, int num, bool b_show_counter = true) {
+    public int removeNumObject(string key, int num = 1, bool b_show_counter = true) {
 
         if (b_show_counter) {
             main_GUI.showCounter(key, getNumObject(key), -num);

@@ -12,7 +12,7 @@ public class SeedsGUI : Gui
 	public Sprite[] icons;
 	GameObject[] layout_objects;
 	Text[] objects_counter;
-	public string[] objects_keys = { "Wheat", "Gabbage", "Carrot", "Watermelon", "Corn", "Pumpkin", "Sunflower",  "Coton" };
+	public string[] objects_keys = { "Wheat", "Gabbage", "Carrot", "Watermelon", "Corn", "Pumpkin", "Sunflower",  "Cotton" };
 
 	private float padding = 20;
 	public RectTransform background_panel;

@@ -21,6 +21,11 @@ public class SeedsTreeGUI : Gui {
 
     private int num_active_elements;//Número de los elementos activos
 
+    // Ids que los botones pasan a plantTree, en el orden de objects_keys: árboles < 10, flores >= 10
+    // (Character.waitPlanTree los decodifica así).
+    public enum TREES { PINE, ENCINE, BUSH, CHERRY }
+    public enum FLOWERS { DAISY = 10, ROSE, BLUE_TEAR }
+
     /*
      * Mantenga este orden
      * 

@@ -9,6 +9,13 @@ public class Wish
     public int reward_count;
     public int n_objective;
 
+    // Chain index for WishActivity.updateCondition(int,...): 1 holds the Coin wish, 3 the enemy drops.
+    public static class CONDITION_TYPE
+    {
+        public const int Bonus = 1;
+        public const int Encounter = 3;
+    }
+
     /// <summary>
     /// The reward grows with id: wish 0 gives 1, wish 4 gives 5.
     /// </summary>
