@@ -9,13 +9,13 @@ using System.Collections.Generic;
 /// suma un objeto. También guarda el catálogo que usa ShopGUI: claves, precios y existencias de los
 /// cuatro comerciantes.
 ///
-/// The first commit holds no item data, so precios, existencias y materiales in DATA are made up:
-/// materials follow what the names and the code tie to each item (Bread from Wheat, Cheese from Milk,
-/// Thread/Fabric from Cotton, potions from Crystal_bottle plus enemy drops, Gold/Silver from their
-/// stones, Jelly and Sushi from Alga...), the rest are small round numbers. Tool levels stop where
-/// the code stops reading them (Hammer 2 for crystals, Axe 3, Hoe 4 and Fishing_Rod 4 by the wishes
-/// and FishingGUI, Torch and Staff 2, Sword 1). The first game's stock (Wood 6, Metal 2, Stone 5)
-/// makes the Hoe, the Axe and the Hammer.
+/// The game's own item data is not in the scripts, so the prices, stocks and recipe materials in
+/// DATA are made up here: materials follow what the names and the code tie to each item (Bread from
+/// Wheat, Cheese from Milk, Thread/Fabric from Cotton, potions from Crystal_bottle plus enemy drops,
+/// Gold/Silver from their stones, Jelly and Sushi from Alga...), the rest are small round numbers.
+/// Tool levels stop where the code stops reading them (Hammer 2 for crystals, Axe 3, Hoe 4 and
+/// Fishing_Rod 4 by the wishes and FishingGUI, Torch and Staff 2, Sword 1). The first game's stock
+/// (Wood 6, Metal 2, Stone 5) makes the Hoe, the Axe and the Hammer.
 /// </summary>
 public class CraftGUI : Gui {
 
@@ -263,7 +263,7 @@ public class CraftGUI : Gui {
 			}
 			line += ": ";
 			if(level >= recipes[i].n_levels){
-				line += Language.Get("no_improve", "Actions");
+				line += Language.Get("max_level", "General");
 			}else{
 				List<Mat> materials = recipes[i].materials[level];
 				for(int m=0;m<materials.Count;m++){
@@ -288,7 +288,7 @@ public class CraftGUI : Gui {
 		}
 		int level = getLevel(row);
 		if(level >= recipes[row].n_levels){
-			message_text.text = Language.Get("no_improve", "Actions");
+			message_text.text = Language.Get("max_level", "General");
 			return;
 		}
 		List<Mat> materials = recipes[row].materials[level];
