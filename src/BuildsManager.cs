@@ -170,11 +170,11 @@ public class BuildsManager : MonoBehaviour
 	public void removeBuild(BuildController build){
 		builds_id.Remove(build.id_build);
 		AppPlayerPrefs.recordValue("build_"+build.id_build+"_type",String.Empty,AppPlayerPrefs.PARAM_TYPE.STRING); 
-		PlayerPrefs.DeleteKey("tree_"+build.id_build+"_type");
-		PlayerPrefs.DeleteKey("tree_"+build.id_build+"_positionX");
-		PlayerPrefs.DeleteKey("tree_"+build.id_build+"_positionY");
-		PlayerPrefs.DeleteKey("tree_"+build.id_build+"_positionZ");
-		PlayerPrefs.DeleteKey("tree_"+build.id_build+"_level");
+		PlayerPrefs.DeleteKey("build_"+build.id_build+"_type");
+		PlayerPrefs.DeleteKey("build_"+build.id_build+"_positionX");
+		PlayerPrefs.DeleteKey("build_"+build.id_build+"_positionY");
+		PlayerPrefs.DeleteKey("build_"+build.id_build+"_positionZ");
+		PlayerPrefs.DeleteKey("build_"+build.id_build+"_level");
 		PlayerPrefs.Save();
 		Debug.Log("Removed build "+build.id_build);
 		builds.Remove(build);

@@ -6,7 +6,7 @@ using System.Collections;
 /// Plantado bajo "Trees" nace YOUNG y se hace ADULT tras el *_GROWING_TO_ADULT_TIME de su especie.
 /// Un adulto madura su fruto cada TREE_FRUIT_TIME y lo suelta al tocarlo (Pinion, Acorn, Berry,
 /// Cherry); talado suelta madera y queda en REGEN hasta volver a ADULT tras TREE_GROWING_TIME; el
-/// fuego (capa 11, BurnController, meteoritos) lo quema y también lo deja en REGEN.
+/// fuego (BurnController, meteoritos) lo quema y también lo deja en REGEN.
 /// Fruto y madera caen como drop_element recogible, igual que el botín de los enemigos, de modo que
 /// Character.pickObject los suma (y el primer Pinion desbloquea el hacha).
 /// </summary>
@@ -171,13 +171,6 @@ public class TreeController : MonoBehaviour, ITouchableObject {
 		Destroy(burn_flame);
 		changeStateTo(TREE_STATE.REGEN);
 		b_burning = false;
-	}
-
-	void OnTriggerEnter(Collider col) {
-		// Fire (torch flame, lit campfire, burning neighbour) sets the tree alight, as with fields.
-		if(col.gameObject.layer == 11){
-			BurnObject();
-		}
 	}
 
 	void dropElement(string key, int quantity) {
