@@ -30,7 +30,12 @@ public static partial class Scenes
 		MineController mine = k.C<MineController>(PN + "/Mine");
 		StatueController statue = k.C<StatueController>(PN + "/Statue");
 
-		// MainGUI: buttons with their labels at child 0, bars, the typed dialog box.
+		// ToolsGUI: one button per tool id (Tool1..Tool9, index id-1).
+		tools.tool_buttons = Enumerable.Range(1, 9).Select(i => Button(k, C + "/ToolsGUI/Tool" + i)).ToArray();
+		Button(k, C + "/ToolsGUI/CloseButton");
+
+		// MainGUI: buttons with their labels at child 0, bars, the typed dialog box, the recipe notice.
+		k.C<RecipeNotifyController>(M + "/RecipesNotify");
 		main.Tool_btn = Button(k, M + "/Tool_btn", tools);
 		main.tool = k.C<Image>(M + "/Tool_btn/tool");
 		main.character_state = Button(k, M + "/character_state");

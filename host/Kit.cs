@@ -120,12 +120,11 @@ public class Kit
 
 	// ---- assets ----------------------------------------------------------------------------------
 
-	public static Sprite Spr(string name) { Sprite s = new Sprite(); s.name = name; return s; }
+	public static Sprite Spr(string name) { return new Sprite(name); }
 
 	public static Material Mat(string name)
 	{
-		Material m = new Material(Shader.Find("Standard"));
-		m.name = name;
+		Material m = new Material { name = name };
 		m.SetColor("_RimColor", Color.white);
 		m.SetColor("_TintColor", Color.white);
 		return m;
@@ -232,30 +231,13 @@ public class Kit
 	}
 }
 
-/// <summary>Plain vector maths the host needs beyond the game's own (world centre of a collider, etc.).</summary>
+/// <summary>Plain vector maths the host needs (world centre of a collider, directions).</summary>
 public static class Geometry
 {
-	static System.Numerics.Quaternion Q(Quaternion q) { return new System.Numerics.Quaternion(q.x, q.y, q.z, q.w); }
-
-	/// <summary>World point of a local point of t (walks the parents: scale, rotate, translate).</summary>
-	public static Vector3 World(Transform t, Vector3 local)
-	{
-		System.Numerics.Vector3 p = new System.Numerics.Vector3(local.x, local.y, local.z);
-		for (; t != null; t = t.parent)
-		{
-			Vector3 s = t.localScale, o = t.localPosition;
-			System.Numerics.Quaternion q = Q(t.localRotation);
-			if (q.LengthSquared() < 1e-6f) q = System.Numerics.Quaternion.Identity;
-			p = System.Numerics.Vector3.Transform(p * new System.Numerics.Vector3(s.x, s.y, s.z), System.Numerics.Quaternion.Normalize(q));
-			p += new System.Numerics.Vector3(o.x, o.y, o.z);
-		}
-		return new Vector3(p.X, p.Y, p.Z);
-	}
-
 	public static Vector3 Centre(Collider c)
 	{
-		if (c is BoxCollider b) return World(c.transform, b.center);
-		if (c is SphereCollider s) return World(c.transform, s.center);
+		if (c is BoxCollider b) return c.transform.TransformPoint(b.center);
+		if (c is SphereCollider s) return c.transform.TransformPoint(s.center);
 		return c.transform.position;
 	}
 

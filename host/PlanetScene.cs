@@ -89,15 +89,15 @@ public static partial class Scenes
 		}
 		Build(k, "Builds/Altar", 28, 18, 4, "Altar", 3, new Vector3(3, 4, 3), typeof(AltarController));
 
-		// Trees (layer 8); AnimalsManager needs at least 5 under Trees.
+		// Planted trees go under Trees (saved by TreesManager; kiwis need 5 of them). The wild trees stand under
+		// Forest, adult and unsaved, so a reload does not add them twice.
 		k.C<TreesManager>(PN + "/Trees");
 		float[][] treeAt = { new[] { 40f, -42f }, new[] { -45f, -42f }, new[] { 110f, -10f }, new[] { -120f, -15f }, new[] { 150f, 20f }, new[] { -160f, -30f } };
 		string[] treeKind = { "Pine1", "Encine1", "Pine2", "Bush", "Encine2", "Cherry_tree" };
 		for (int i = 0; i < treeAt.Length; i++)
 		{
-			GameObject t = k.Surface(PN + "/Trees/" + treeKind[i], treeAt[i][0], treeAt[i][1], typeof(TreeController));
-			t.layer = 8;
-			Kit.Box(t, new Vector3(2, 8, 2));
+			k.Surface(PN + "/Forest/" + treeKind[i], treeAt[i][0], treeAt[i][1]);
+			Tree(k, PN + "/Forest/" + treeKind[i], new Vector3(2, 8, 2));
 		}
 
 		k.P(PN + "/Enemies", typeof(EnemiesManager));
@@ -203,6 +203,17 @@ public static partial class Scenes
 		return go;
 	}
 
+	/// <summary>A tree: layer 8, touchable, with the inactive pickable its fruit and wood drop from.</summary>
+	static GameObject Tree(Kit k, string path, Vector3 size)
+	{
+		GameObject t = Kit.Tagged(k.P(path, typeof(TreeController), typeof(Renderer)), "TouchElement", 8);
+		Kit.Box(t, size);
+		GameObject drop = Drop(k, path + "/drop_element", "Wood");
+		drop.SetActive(false);
+		t.GetComponent<TreeController>().drop_element = drop;
+		return t;
+	}
+
 	static GameObject[] Piles(Kit k, string kind)
 	{
 		return Enumerable.Range(1, 3).Select(i =>
@@ -249,6 +260,7 @@ public static partial class Scenes
 		ch.plant_tree = k.P(P + "/model/plant_tree").transform;
 		ch.plant_tree.localPosition = new Vector3(0, -3, 0);
 		TorchController torch = k.C<TorchController>(P + "/model/torch");
+		Kit.Tagged(torch.gameObject, "No action");
 		torch.transform.localPosition = new Vector3(0.8f, 0, 1.5f);
 		Kit.Sphere(torch.gameObject, 0.5f);
 		torch.flame = Kit.Tagged(k.P(P + "/model/torch/TorchFlame"), "No action", 11);

@@ -14,8 +14,8 @@ public class Session
 	/// <summary>What the title scene printed while loading.</summary>
 	public string StartOutput = "";
 
-	// Screen lines already reported by `wait` (or shown by `screen`).
-	HashSet<string> reported = new HashSet<string>();
+	// What `wait` last reported as on screen (or `screen` showed): path (with kind) -> line.
+	Dictionary<string, string> reported = new Dictionary<string, string>();
 
 	public static Session Start(string saveFolder)
 	{
@@ -341,37 +341,51 @@ public class Session
 
 	// ---- looking --------------------------------------------------------------------------
 
+	/// <summary>Lets play run; prints what comes into view ("+") or leaves it ("-") meanwhile, sampled every
+	/// half second: a new line shows once it has stayed the same for two samples (typed text, fades).</summary>
 	void Wait(float seconds)
 	{
-		HashSet<string> prev = null;
+		Dictionary<string, string> prev = null;
 		float left = seconds;
-		while (left > 1e-4f)
+		while (left > 1e-4f && !Engine.QuitRequested)
 		{
 			float step = Mathf.Min(0.5f, left);
 			Engine.Run(step);
 			left -= step;
-			if (Engine.QuitRequested) return;
-			HashSet<string> now = new HashSet<string>(ScreenLines(false));
-			// Only what stays for two samples in a row is reported (typing text, fades).
-			HashSet<string> stable = prev == null ? null : new HashSet<string>(now.Where(prev.Contains));
-			if (left <= 1e-4f) stable = now;
-			if (stable != null) Report(stable, reported.Where(l => !now.Contains(l)).ToList());
+			Dictionary<string, string> now = Keyed(ScreenLines(false));
+			string t = "[" + Time.time.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + "] ";
+			foreach (string gone in reported.Keys.Where(key => !now.ContainsKey(key)).ToList())
+			{
+				Console.WriteLine(t + "- " + reported[gone]);
+				reported.Remove(gone);
+			}
+			foreach (KeyValuePair<string, string> e in now)
+				if (!reported.ContainsKey(e.Key) && (left <= 1e-4f || (prev != null && prev.TryGetValue(e.Key, out string v) && v == e.Value)))
+				{
+					Console.WriteLine(t + "+ " + e.Value);
+					reported[e.Key] = e.Value;
+				}
 			prev = now;
 		}
 	}
 
-	void Report(HashSet<string> stable, List<string> gone)
+	// A screen line's key: the part before the text, so a changing text keeps its key.
+	static Dictionary<string, string> Keyed(List<string> lines)
 	{
-		string t = "[" + Time.time.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + "] ";
-		foreach (string l in gone) { Console.WriteLine(t + "- " + l); reported.Remove(l); }
-		foreach (string l in stable.Where(l => !reported.Contains(l)).ToList()) { Console.WriteLine(t + "+ " + l); reported.Add(l); }
+		Dictionary<string, string> d = new Dictionary<string, string>();
+		foreach (string l in lines)
+		{
+			int i = l.IndexOf(": ");
+			d[i < 0 ? l : l.Substring(0, i)] = l;
+		}
+		return d;
 	}
 
 	void Screen()
 	{
 		List<string> lines = ScreenLines(true);
 		foreach (string l in lines) Console.WriteLine(l);
-		reported = new HashSet<string>(lines.Where(l => !l.StartsWith("world:")));
+		reported = Keyed(lines.Where(l => !l.StartsWith("world:")).ToList());
 	}
 
 	/// <summary>What a player sees: visible panels, alerts, usable menu groups, texts and (optionally) world objects.</summary>
@@ -379,8 +393,12 @@ public class Session
 	{
 		List<string> lines = new List<string>();
 		List<string> seen = new List<string>();
+		// The title (while it is opaque) covers the planet's canvas.
+		GameObject title = Find("/CanvasTitle/MainTitle");
+		CanvasGroup cover = title == null ? null : title.GetComponent<CanvasGroup>();
+		bool covered = cover != null && title.activeInHierarchy && cover.alpha > 0.5f;
 		foreach (GameObject root in Engine.Roots())
-			if (root != null && root.name != "Templates") Walk(root.transform, lines, seen, false, false);
+			if (root != null && root.name != "Templates" && !(covered && root.name == "Canvas")) Walk(root.transform, lines, seen, false, false);
 		if (world && seen.Count > 0) lines.Add("world: " + string.Join(" ", seen));
 		return lines;
 	}
@@ -398,7 +416,8 @@ public class Session
 			}
 		CanvasGroup g = t.GetComponent<CanvasGroup>();
 		if (g != null && g.alpha <= 0.01f) faded = true;
-		else if (g != null && g.interactable && !faded && !hiddenGui && t.GetComponents<MonoBehaviour>().All(m => !IsGui(m)))
+		else if (g != null && g.interactable && !faded && !hiddenGui && t.GetComponents<MonoBehaviour>().All(m => !IsGui(m))
+			&& Children(t).All(c => c.GetComponent<CanvasGroup>() == null))
 			lines.Add("group " + (path ?? (path = PathOf(t))));
 		if (t.parent != null && t.parent.name == "AlertsGUI" && t.parent.parent != null && t.parent.parent.parent == null && !faded && !hiddenGui)
 			lines.Add("alert " + (path ?? (path = PathOf(t))));

@@ -51,12 +51,7 @@ public static partial class Scenes
 		}
 
 		// Trees (layer 8) and flowers (picked; FlowerController.flower_type = the template name).
-		foreach (string n in new[] { "Pine1", "Pine2", "Encine1", "Encine2", "Encine3", "Bush", "Cherry_tree" })
-		{
-			GameObject t = k.P(TP + n, typeof(TreeController), typeof(Renderer));
-			t.layer = 8;
-			Kit.Box(t, new Vector3(0.6f, 2.5f, 0.6f));
-		}
+		foreach (string n in new[] { "Pine1", "Pine2", "Encine1", "Encine2", "Encine3", "Bush", "Cherry_tree" }) Tree(k, TP + n, new Vector3(0.6f, 2.5f, 0.6f));
 		foreach (string n in new[] { "Daisy", "Rose", "Blue_tear" })
 		{
 			Pickable(k, TP + n, n, new Vector3(0.4f, 0.5f, 0.4f));
