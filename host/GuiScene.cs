@@ -35,7 +35,12 @@ public static partial class Scenes
 		Button(k, C + "/ToolsGUI/CloseButton");
 
 		// MainGUI: buttons with their labels at child 0, bars, the typed dialog box, the recipe notice.
-		k.C<RecipeNotifyController>(M + "/RecipesNotify");
+		// The recipe notice slides in from its rest position (300, 100), which is off screen.
+		RecipeNotifyController notify = k.C<RecipeNotifyController>(M + "/RecipesNotify");
+		notify.notify_panel = k.P(M + "/RecipesNotify/notify_panel", typeof(Image)).GetComponent<RectTransform>();
+		k.C<Offstage>(M + "/RecipesNotify/notify_panel").rest = new Vector2(300, 100);
+		notify.icon = k.C<Image>(M + "/RecipesNotify/notify_panel/icon");
+		notify.notify_text = k.C<Text>(M + "/RecipesNotify/notify_panel/notify_text");
 		main.Tool_btn = Button(k, M + "/Tool_btn", tools);
 		main.tool = k.C<Image>(M + "/Tool_btn/tool");
 		main.character_state = Button(k, M + "/character_state");
@@ -189,7 +194,7 @@ public static partial class Scenes
 		mineGui.mine_controller = mine;
 
 		// FishingGUI: the capture texts live in the capture panel.
-		fishing.capture_panel = k.P(F + "/capture_panel", typeof(Image));
+		fishing.capture_panel = Button(k, F + "/capture_panel");   // its button ends the catch (EndFish)
 		fishing.capture_text = k.C<Text>(F + "/capture_panel/capture_text");
 		fishing.fish_counter = k.C<Text>(F + "/capture_panel/fish_counter");
 		fishing.fish_btn = Button(k, F + "/fish_btn").GetComponent<Button>();

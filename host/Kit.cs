@@ -15,6 +15,12 @@ public class Listener : MonoBehaviour
 	public MonoBehaviour target;
 }
 
+/// <summary>Marks a UI part that is off screen while it sits at its rest position (a slide-in notice).</summary>
+public class Offstage : MonoBehaviour
+{
+	public Vector2 rest;
+}
+
 public class Kit
 {
 	readonly Dictionary<string, GameObject> paths = new Dictionary<string, GameObject>();

@@ -388,7 +388,8 @@ public class Session
 		reported = Keyed(lines.Where(l => !l.StartsWith("world:")).ToList());
 	}
 
-	/// <summary>What a player sees: visible panels, alerts, usable menu groups, texts and (optionally) world objects.</summary>
+	/// <summary>What a player sees: visible panels, alerts, usable menu groups, texts, icons (an image's sprite name,
+	/// in brackets) and, optionally, the world objects with colliders on the camera's side of the planet.</summary>
 	public static List<string> ScreenLines(bool world)
 	{
 		List<string> lines = new List<string>();
@@ -399,7 +400,7 @@ public class Session
 		bool covered = cover != null && title.activeInHierarchy && cover.alpha > 0.5f;
 		foreach (GameObject root in Engine.Roots())
 			if (root != null && root.name != "Templates" && !(covered && root.name == "Canvas")) Walk(root.transform, lines, seen, false, false);
-		if (world && seen.Count > 0) lines.Add("world: " + string.Join(" ", seen));
+		if (world && seen.Count > 0 && !covered) lines.Add("world: " + string.Join(" ", seen));
 		return lines;
 	}
 
@@ -416,6 +417,8 @@ public class Session
 			}
 		CanvasGroup g = t.GetComponent<CanvasGroup>();
 		if (g != null && g.alpha <= 0.01f) faded = true;
+		Offstage off = t.GetComponent<Offstage>();
+		if (off != null && t is RectTransform rt && Vector2.Distance(rt.anchoredPosition, off.rest) < 1f) faded = true;
 		else if (g != null && g.interactable && !faded && !hiddenGui && t.GetComponents<MonoBehaviour>().All(m => !IsGui(m))
 			&& Children(t).All(c => c.GetComponent<CanvasGroup>() == null))
 			lines.Add("group " + (path ?? (path = PathOf(t))));
@@ -424,6 +427,9 @@ public class Session
 		Text text = t.GetComponent<Text>();
 		if (text != null && text.enabled && !faded && !hiddenGui && !string.IsNullOrEmpty(text.text))
 			lines.Add((path ?? (path = PathOf(t))) + ": " + text.text.Replace("\n", " / "));
+		Image image = t.GetComponent<Image>();
+		if (image != null && image.enabled && image.sprite != null && !faded && !hiddenGui && PathOf(t).StartsWith("/Canvas"))
+			lines.Add((path ?? (path = PathOf(t))) + ": [" + image.sprite.name + "]");
 		Collider col = t.GetComponent<Collider>();
 		if (col != null && col.enabled && go.layer != 4 && go.tag != "No action" && go.name != "Planet_null" && PathOf(t).StartsWith("/Planet/") && Facing(Geometry.Centre(col)))
 			seen.Add(PathOf(t).Substring("/Planet/Planet_null/".Length));
