@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-	static void Gui(Kit k, MainGUI main, CraftGUI craft, ToolsGUI tools, ActionsManager am, Purchaser purchaser)
+	static void Gui(Kit k, MainGUI main, CraftGUI craft, ToolsGUI tools, Purchaser purchaser)
 	{
 		const string M = C + "/MainGUI", A = C + "/ActionsGUI", S = C + "/ShopGUI", O = C + "/OrdersGUI", Pr = C + "/PrayerGUI",
 			Bg = C + "/BuildingsGUI", F = C + "/FishingGUI", Al = C + "/AlertsGUI";

@@ -38,12 +38,12 @@ public static partial class Scenes
 		Purchaser purchaser = k.C<Purchaser>("/Main");
 		k.P("/EventSystem", typeof(EventSystem));
 		k.P("/Camera_null").transform.position = new Vector3(0, 0, -18);
-		Kit.Tagged(k.P("/Camera_null/Main Camera", typeof(Camera)), "MainCamera");
-		Light sun = k.C<Light>("/Directional Light");
+		Kit.Tagged(k.P("/Camera_null/MainCamera", typeof(Camera)), "MainCamera");
+		Light sun = k.C<Light>("/Sun");
 		sun.transform.rotation = Quaternion.Euler(50, -30, 0);
 
 		World(k, am);
-		Gui(k, main, craft, tools, am, purchaser);
+		Gui(k, main, craft, tools, purchaser);
 		Weather(k, sun);
 		Templates(k);
 
@@ -51,6 +51,12 @@ public static partial class Scenes
 		Kit.SpriteNames["MainGUI.icon_sprites"] = icons.ToArray();
 		Kit.SpriteNames["MainGUI.book_sprites"] = Books;
 		Kit.SpriteNames["SeedsGUI.icons"] = Crops;
+		Kit.SpriteNames["MainGUI.tool_sprites"] = new[] { "Shovel", "Axe", "Hoe", "Hammer", "Torch", "Sword", "Staff", "Tool8", "Bucket" };
+		Kit.SpriteNames["MainGUI.spell_sprites"] = new[] { "Electro", "Fire", "Frog", "Ice" };
+		Kit.SpriteNames["MainGUI.Merchant_sprites"] = new[] { "Merchant1", "Merchant2", "Merchant3", "Merchant4", "Client1", "Client2", "Client3", "Client4" };
+		Kit.SpriteNames["ShopGUI.Merchant_sprite"] = new[] { "Merchant1", "Merchant2", "Merchant3", "Merchant4" };
+		Kit.SpriteNames["ShopGUI.Client_sprite"] = new[] { "Client1", "Client2", "Client3", "Client4" };
+		Kit.SpriteNames["MainGUI.Arco_emotions"] = new[] { "Arco", "Arco_warning", "Arco_happy" };
 		Kit.Fill(k.Roots);
 	}
 

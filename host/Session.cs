@@ -19,6 +19,7 @@ public class Session
 
 	public static Session Start(string saveFolder)
 	{
+		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		Session s = new Session();
 		s.StartOutput = Capture(() =>
 		{
@@ -70,18 +71,18 @@ public class Session
 		switch (cmd)
 		{
 			case "tap": if (w.Length < 2) break; Tap(Arg(line, 1)); Frames(2); return;
-			case "drag": if (w.Length < 3) break; Drag(F(w[1]), F(w[2])); Frames(2); return;
-			case "pinch": if (w.Length < 2) break; Pinch(F(w[1])); Frames(2); return;
+			case "drag": if (w.Length < 3 || !F(w[1], out float dx) || !F(w[2], out float dy)) break; Drag(dx, dy); Frames(2); return;
+			case "pinch": if (w.Length < 2 || !F(w[1], out float d)) break; Pinch(d); Frames(2); return;
 			case "click": if (w.Length < 3) break; Click(w[1], w[2], w.Length > 3 ? Arg(line, 3) : null); Frames(2); return;
-			case "key": if (w.Length < 2) break; Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Frames(2); return;
-			case "wait": if (w.Length < 2) break; Wait(F(w[1])); return;
+			case "key": if (w.Length < 2 || !Enum.TryParse(w[1], true, out KeyCode key)) break; Input.PressKey(key); Frames(2); return;
+			case "wait": if (w.Length < 2 || !F(w[1], out float t) || t < 0) break; Wait(t); return;
 			case "screen": Screen(); return;
 			case "quit": if (!Engine.QuitRequested) Engine.Quit(); return;
 		}
 		Console.WriteLine(Usage);
 	}
 
-	static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
+	static bool F(string s, out float v) { return float.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v); }
 
 	// The rest of the line after n words (so an argument may hold spaces).
 	static string Arg(string line, int n)
@@ -215,18 +216,22 @@ public class Session
 		return Geometry.Dot(Geometry.Norm(p), Geometry.Norm(cam)) > 0.55f;
 	}
 
-	// What the game's own tap raycast would pick at the point (nearest usable hit).
+	// What the game's own tap raycast would pick at the point (ActionsManager's rules: water, the character and
+	// "No action" are skipped; with the character selected a pickable or an enemy wins, otherwise the nearest hit).
 	static GameObject Picked(Vector3 p)
 	{
 		Camera cam = Camera.main;
 		Ray ray = cam.ScreenPointToRay(cam.WorldToScreenPoint(p));
 		float len = Vector3.Distance(cam.transform.position, Vector3.zero);
+		GameObject main = Find("/Main");
+		bool selected = main != null && main.GetComponent<ActionsManager>() != null && main.GetComponent<ActionsManager>().b_character_selected;
 		GameObject best = null;
 		float bestD = float.MaxValue;
 		foreach (RaycastHit h in Physics.RaycastAll(ray, len))
 		{
 			GameObject g = h.collider.gameObject;
 			if (g.layer == 4 || g.name == "Character" || g.tag == "No action") continue;
+			if (selected && (g.tag == "Pickable" || g.layer == 13)) return g;
 			float d = Vector3.Distance(h.point, cam.transform.position);
 			if (d < bestD) { bestD = d; best = g; }
 		}
