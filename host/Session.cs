@@ -193,7 +193,7 @@ public class Session
 	void Tap(string path)
 	{
 		GameObject go = Find(path);
-		if (go == null || !ActiveInHierarchy(go)) { Console.WriteLine("tap: no visible object at " + path); return; }
+		if (go == null || !ActiveInHierarchy(go) || Camera.main == null) { Console.WriteLine("tap: no visible object at " + path); return; }
 		Collider col = go.GetComponent<Collider>();
 		if (col == null || !col.enabled) { Console.WriteLine("tap: " + path + " has no enabled collider"); return; }
 		// Turns the planet (one-finger drags, as a player would) until the object faces the camera.
