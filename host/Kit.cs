@@ -242,9 +242,20 @@ public static class Geometry
 {
 	public static Vector3 Centre(Collider c)
 	{
-		if (c is BoxCollider b) return c.transform.TransformPoint(b.center);
-		if (c is SphereCollider s) return c.transform.TransformPoint(s.center);
+		if (c is BoxCollider b) return World(c.transform, b.center);
+		if (c is SphereCollider s) return World(c.transform, s.center);
 		return c.transform.position;
+	}
+
+	/// <summary>World point of a point local to t: scaled, rotated and moved by t and each parent.</summary>
+	public static Vector3 World(Transform t, Vector3 p)
+	{
+		for (; t != null; t = t.parent)
+		{
+			Vector3 s = t.localScale;
+			p = t.localRotation * new Vector3(p.x * s.x, p.y * s.y, p.z * s.z) + t.localPosition;
+		}
+		return p;
 	}
 
 	public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
