@@ -13,7 +13,9 @@ public static partial class Scenes
 	{
 		// Effects.
 		foreach (string n in new[] { "Little_explosion", "Special_effect", "destroyBuild", "ElectricSpell", "Cure_effect" }) k.P(TP + n, typeof(ParticleSystem));
-		Kit.Sphere(Kit.Tagged(k.P(TP + "BurnFlame", typeof(ParticleSystem)), "No action", 11), 0.5f);
+		// BurnFlame is fire (layer 11) but has no collider: the code never removes it from what burnt, and a
+		// lasting fire zone would keep hurting the character there.
+		Kit.Tagged(k.P(TP + "BurnFlame", typeof(ParticleSystem)), "No action", 11);
 		Kit.Sphere(Kit.Tagged(k.P(TP + "Water", typeof(ParticleSystem)), "No action", 4), 1f);
 		k.P(TP + "IceBlock", typeof(Renderer));
 		Kit.Tagged(Drop(k, TP + "Frog", null), "No action");
