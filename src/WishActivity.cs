@@ -70,16 +70,12 @@ public class WishActivity : Activity
         return true;
     }
 
-    void Awake()
-    {
-
-    }
-
     /// <summary>
     /// The wish lists must exist before the saved progress is read, because checkPreviousWishes
-    /// ends up indexing wishes[type][current].
+    /// ends up indexing wishes[type][current]. Built on creation, since the first updateCondition
+    /// can come in the same frame as getInstance().
     /// </summary>
-    void Start()
+    void Awake()
     {
         defineWishes();
 

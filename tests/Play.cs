@@ -1,0 +1,47 @@
+// Starts the game through the start (host/) over a save folder, the way a player's run does.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Play
+{
+	/// <summary>A fresh save folder holding the given key/value pairs (as the game would have saved them).</summary>
+	public static string Save(params string[] keyValues)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "planet-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		Engine.SaveFolder = dir;
+		Engine.Reset();
+		for (int i = 0; i + 1 < keyValues.Length; i += 2) PlayerPrefs.SetString(keyValues[i], keyValues[i + 1]);
+		PlayerPrefs.Save();
+		return dir;
+	}
+
+	/// <summary>Starts the title over that folder (Params' tunables back to the first commit's values, as in a new process).</summary>
+	public static Session Open(string dir)
+	{
+		typeof(Params).TypeInitializer.Invoke(null, null);
+		Session s = Session.Start(dir);
+		UnityEngine.Random.InitState(7);
+		return s;
+	}
+
+	/// <summary>A game past the title: a save already past the intro, the menu's start pressed, the planet unlocked.</summary>
+	public static Session Begin(params string[] keyValues)
+	{
+		string[] kv = new string[keyValues.Length + 2];
+		kv[0] = "First_ini"; kv[1] = "1";
+		Array.Copy(keyValues, 0, kv, 2, keyValues.Length);
+		Session s = Open(Save(kv));
+		s.Do("wait 4");
+		s.Do("click /CanvasTitle StartButton");
+		s.Do("wait 2");
+		return s;
+	}
+
+	public static int Count(string key) { return MainActivity.getInstance().getNumObject(key); }
+	public static string Value(string key) { return PlayerPrefs.GetString(key, ""); }
+}
