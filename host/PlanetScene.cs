@@ -267,7 +267,7 @@ public static partial class Scenes
 		ch.plant_tree.localPosition = new Vector3(0, -3, 0);
 		TorchController torch = k.C<TorchController>(P + "/model/torch");
 		Kit.Tagged(torch.gameObject, "No action");
-		torch.transform.localPosition = new Vector3(0.8f, 0, 1.5f);
+		torch.transform.localPosition = new Vector3(0.8f, -0.8f, 1.5f);
 		Kit.Sphere(torch.gameObject, 0.5f);
 		torch.flame = Kit.Tagged(k.P(P + "/model/torch/TorchFlame"), "No action", 11);
 		Kit.Sphere(torch.flame, 0.6f);
