@@ -16,7 +16,10 @@ public static partial class Scenes
 		k.C<LevelUpGUI>(C + "/LevelUpGUI");
 		MineGUI mineGui = k.C<MineGUI>(C + "/MineGUI");
 		PrayerGUI prayer = k.C<PrayerGUI>(Pr);
-		k.C<RewardsGUI>(C + "/RewardGUI");
+		RewardsGUI rewards = k.C<RewardsGUI>(C + "/RewardGUI");
+		// Each day's "get it" label sits on that day's button, so only the day due shows it.
+		for (int i = 1; i <= 4; i++) Set(rewards, "get" + i, Label(k, C + "/RewardGUI/btn" + i));
+		for (int i = 1; i <= 4; i++) Set(rewards, "btn" + i, k.P(C + "/RewardGUI/btn" + i));
 		BuildingsGUI buildings = k.C<BuildingsGUI>(Bg);
 		SeedsTreeGUI seedsTree = k.C<SeedsTreeGUI>(C + "/SeedsTreeGUI");
 		FishingGUI fishing = k.C<FishingGUI>(F);
