@@ -207,6 +207,13 @@ public static partial class Scenes
 
 		inApp.Craft_GUI = craft;
 		inApp.purchaser = purchaser;
+		// The offers' texts sit on their items, so an owned item that show() hides takes its texts off screen.
+		foreach (string[] item in new[] { new[] { "sword_item", "inapp1_text", "price_text1" }, new[] { "coin_treasure_item", "inapp4_text", "price_text4" },
+			new[] { "periapt_item", "inapp6_text", "inapp6_descrip_text", "price_text6" } })
+		{
+			Set(inApp, item[0], k.P(C + "/InAppShopGUI/" + item[0]));
+			foreach (string t in item.Skip(1)) Set(inApp, t, k.C<Text>(C + "/InAppShopGUI/" + item[0] + "/" + t));
+		}
 		Button(k, C + "/InAppShopGUI/CloseButton");
 
 		// Alerts: the event advices MainActivity finds, the video-reward advice (child 1 icon, child 3 "+N",
