@@ -170,10 +170,11 @@ public static partial class Scenes
 		prayer.statue_controller = statue;
 
 		// BuildingsGUI: one button per building; the icon's parent is the button the panel greys out or hides.
+		// The special buildings' buttons start disabled under their locks; show enables the unlocked ones.
 		foreach (string n in new[] { "campfire", "well", "mine", "barn", "oven", "garden", "capsule", "statue" })
 		{
 			string p = Bg + "/" + n;
-			Button(k, p);
+			Button(k, p).GetComponent<Button>().enabled = n == "campfire" || n == "well";
 			Set(buildings, n + "_icon", k.C<Image>(p + "/icon"));
 			Set(buildings, n == "oven" ? "oven_tittle" : n + "_title", k.C<Text>(p + "/title"));
 			Set(buildings, n + "_mat0", k.C<Text>(p + "/mat0"));
