@@ -49,6 +49,8 @@ public static partial class Scenes
 		m.credits_canvas_group = Group(k, T + "/Credits", 0, false);
 		m.creditsTitle_text = k.C<Text>(T + "/Credits/Title");
 		Button(k, T + "/Credits/BackButton");
+		// The link buttons (goToFacebook, goToGallezo, goToAnkora on the canvas).
+		foreach (string n in new[] { "SocialButton", "StudioButton", "StoreButton" }) Button(k, T + "/Credits/" + n);
 
 		m.first_init_canvas_group = Group(k, R + "/FirstInit", 0, false);
 		m.new_game_text = k.C<Text>(R + "/FirstInit/NewGame");
@@ -57,6 +59,7 @@ public static partial class Scenes
 		m.crhistmas_canvas_group = Group(k, R + "/Christmas", 1, false);
 
 		m.ps4_Banner = Button(k, R + "/Banner");
+		m.ps4_Banner.GetComponent<Image>().sprite = Kit.Spr("Banner");
 		Button(k, R + "/Banner/CloseButton");
 		m.ps4_Banner.SetActive(false);
 
