@@ -36,8 +36,8 @@ static class Play
 		kv[0] = "First_ini"; kv[1] = "1";
 		Array.Copy(keyValues, 0, kv, 2, keyValues.Length);
 		Session s = Open(Save(kv));
-		s.Do("wait 4");
-		s.Do("click /CanvasTitle StartButton");
+		s.Do("wait 5");
+		Assert.DoesNotContain("ignored", s.Do("click /CanvasTitle/MainTitle/Menu/StartButton StartButton"));
 		s.Do("wait 2");
 		return s;
 	}
