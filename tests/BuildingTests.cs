@@ -13,8 +13,8 @@ public class BuildingTests
 	static Session Start(string dir)
 	{
 		Session s = Play.Open(dir);
-		s.Do("wait 4");
-		s.Do("click /CanvasTitle StartButton");
+		s.Do("wait 5");
+		s.Do("click /CanvasTitle/MainTitle/Menu/StartButton StartButton");
 		s.Do("wait 2");
 		return s;
 	}
