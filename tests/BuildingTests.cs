@@ -279,14 +279,19 @@ public class BuildingTests
 	}
 
 	[Fact]
-	public void ARecipeShortOfMaterialsIsRefusedAndTakesNothing()
+	public void ARecipeShortOfMaterialsIsRefusedAndAnItemRecipeMakesOne()
 	{
-		Session s = Play.Begin("Hoe_level", "1");
+		Session s = Play.Begin("Hoe_level", "1", "Thread_enabled", "1", "Cotton", "2");
 		s.Do("tap " + B + "House");
 		s.Do("wait 4");
 		s.Do("click /Canvas/CraftGUI craft Hoe");
 		Assert.Contains("/Canvas/CraftGUI/message_text: Not enough materials: Wood", s.Do("screen"));
 		Assert.Equal("1", Play.Value("Hoe_level"));
 		Assert.Equal(new[] { 6, 2, 5 }, new[] { "Wood", "Metal", "Stone" }.Select(Play.Count).ToArray());
+		s.Do("click /Canvas/CraftGUI craft Thread");
+		Assert.Equal(new[] { 1, 0 }, new[] { "Thread", "Cotton" }.Select(Play.Count).ToArray());
+		Assert.Contains("/Canvas/CraftGUI/message_text: Thread +1", s.Do("screen"));
+		s.Do("click /Canvas/CraftGUI craft Thread");
+		Assert.Equal(1, Play.Count("Thread"));
 	}
 }
