@@ -95,8 +95,8 @@ public class BuildingTests
 		// 1 s with the periapt (which shortens the action times of the whole process: put back at the end).
 		string[] kv = { "Hammer_level", "2", "Periapt", "1", "Stone", "25", "LEVEL", "30" };
 		for (int i = 5; i < 50; i++)
-			kv = kv.Concat(new[] { "build_" + i + "_type", "Well", "build_" + i + "_positionX", (i % 9 - 4).ToString(),
-				"build_" + i + "_positionY", (i / 9 - 3).ToString(), "build_" + i + "_positionZ", "20", "build_" + i + "_level", "1" }).ToArray();
+			kv = kv.Concat(new[] { "build_" + i + "_type", "Well", "build_" + i + "_positionX", ((i % 9 - 4) * 4).ToString(),
+				"build_" + i + "_positionY", ((i / 9 - 3) * 4).ToString(), "build_" + i + "_positionZ", "20", "build_" + i + "_level", "1" }).ToArray();
 		try
 		{
 			Session s = Hammer(kv);
