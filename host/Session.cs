@@ -196,8 +196,10 @@ public class Session
 		if (go == null || !ActiveInHierarchy(go) || Camera.main == null) { Console.WriteLine("tap: no visible object at " + path); return; }
 		Collider col = go.GetComponent<Collider>();
 		if (col == null || !col.enabled) { Console.WriteLine("tap: " + path + " has no enabled collider"); return; }
-		// Turns the planet (one-finger drags, as a player would) until the object faces the camera.
-		for (int i = 0; i < 3 && !(Facing(Geometry.Centre(col)) && Picked(Geometry.Centre(col)) == go); i++)
+		// Turns the planet (one-finger drags, as a player would) until the object faces the camera; the planet
+		// itself (centred at the origin) is tapped unturned, at the middle of its disc.
+		bool whole = Geometry.Dot(Geometry.Centre(col), Geometry.Centre(col)) < 1e-6f;
+		for (int i = 0; i < 3 && !whole && !(Facing(Geometry.Centre(col)) && Picked(Geometry.Centre(col)) == go); i++)
 			TurnToward(Geometry.Centre(col));
 		Vector3 c = Geometry.Centre(col);
 		GameObject picked = Picked(c);
