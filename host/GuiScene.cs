@@ -30,8 +30,10 @@ public static partial class Scenes
 		MineController mine = k.C<MineController>(PN + "/Mine");
 		StatueController statue = k.C<StatueController>(PN + "/Statue");
 
-		// ToolsGUI: one button per tool id (Tool1..Tool9, index id-1).
+		// ToolsGUI: one button per tool id (Tool1..Tool9, index id-1), each showing its tool's icon.
+		string[] toolNames = { "Shovel", "Axe", "Hoe", "Hammer", "Torch", "Sword", "Staff", "Tool8", "Bucket" };
 		tools.tool_buttons = Enumerable.Range(1, 9).Select(i => Button(k, C + "/ToolsGUI/Tool" + i)).ToArray();
+		for (int i = 0; i < 9; i++) tools.tool_buttons[i].GetComponent<Image>().sprite = Kit.Spr(toolNames[i]);
 		Button(k, C + "/ToolsGUI/CloseButton");
 
 		// MainGUI: buttons with their labels at child 0, bars, the typed dialog box, the recipe notice.
@@ -49,6 +51,7 @@ public static partial class Scenes
 		main.PV_bar = k.C<Image>(M + "/status_bars/PV_bar");
 		main.PM_bar = k.C<Image>(M + "/status_bars/PM_bar");
 		main.Exp_bar = k.C<Image>(M + "/status_bars/Exp/Exp_bar");
+		foreach (Image bar in new[] { main.PV_bar, main.PM_bar, main.Exp_bar }) bar.sprite = Kit.Spr(bar.name);
 		main.text_plant_btn = Label(k, M + "/TreeSeed_btn", seedsTree);
 		main.TreeSeed_btn = k.P(M + "/TreeSeed_btn");
 		main.text_build_btn = Label(k, M + "/Build_btn", buildings);
