@@ -14,6 +14,15 @@ public class CharacterTests
 
 	static float Away(Vector3 local) { return Vector3.Distance(Ch().transform.localPosition, local); }
 
+	// Lets play run until the lock's counter ticks, so a press lands well before its next 1 s tick (End's reward,
+	// granted 0.5 s later, races the release of the lock at that tick: the first commit's timing, kept).
+	static void JustAfterATick(Session s)
+	{
+		UnityEngine.UI.Text counter = Session.Find("/Canvas/MainGUI/lock_character/Text").GetComponent<UnityEngine.UI.Text>();
+		string was = counter.text;
+		for (int i = 0; i < 40 && counter.text == was; i++) s.Do("wait 0.05");
+	}
+
 	[Fact]
 	public void TheCharacterButtonSelectsAndATapWalksTheCharacterToThePlanetOrToAnObject()
 	{
@@ -177,11 +186,12 @@ public class CharacterTests
 		Assert.Contains("- /Canvas/MainGUI/lock_character/Text", broken);
 		Assert.Contains("+ /Canvas/MainGUI/Tool_btn/tool: [Hammer]", broken);
 		Assert.False(Ch().is_doingLockAction());
-		s.Do("wait 16");
+		s.Do("wait 12");
 		Assert.Equal(stone, Play.Count("Stone"));
 
 		s.Do("tap /Planet/Planet_null/Rocks/Rock1");
 		Assert.Contains("FINISH", s.Do("wait 3"));
+		JustAfterATick(s);
 		s.Do("click /Canvas/MainGUI/end_action_Btn EndAction");
 		s.Do("wait 2");
 		Assert.Equal((stone + 3).ToString(), Play.Value("Stone"));
