@@ -21,6 +21,32 @@ public class Offstage : MonoBehaviour
 	public Vector2 rest;
 }
 
+/// <summary>Stands for the scene's circular gravity field (/Planet/Planet_null/CGF): while it is on, every
+/// non-kinematic body on the planet falls toward the centre until it rests on the surface.</summary>
+public class PlanetGravity : MonoBehaviour
+{
+	public float g = 9.8f;
+	readonly Dictionary<Rigidbody, float> speed = new Dictionary<Rigidbody, float>();
+
+	void Update()
+	{
+		Transform planet = transform.parent;
+		float surface = Params.PLANET_RADIUS * planet.localScale.x;
+		foreach (Rigidbody b in planet.GetComponentsInChildren<Rigidbody>())
+		{
+			if (b.isKinematic || !b.useGravity) continue;
+			Vector3 p = b.transform.position - planet.position;
+			float r = p.magnitude;
+			if (r <= surface) { speed.Remove(b); continue; }
+			speed.TryGetValue(b, out float v);
+			v += g * Time.deltaTime;
+			float fall = Mathf.Min(v * Time.deltaTime, r - surface);
+			b.transform.position = planet.position + p * ((r - fall) / r);
+			if (r - fall <= surface) speed.Remove(b); else speed[b] = v;
+		}
+	}
+}
+
 public class Kit
 {
 	readonly Dictionary<string, GameObject> paths = new Dictionary<string, GameObject>();

@@ -70,7 +70,7 @@ public static partial class Scenes
 		Kit.Sphere(planet, Params.PLANET_RADIUS, false);
 		Material planetMat = Kit.Mat("Planet");
 		planet.GetComponent<Renderer>().material = planetMat;
-		k.P(PN + "/CGF");
+		k.P(PN + "/CGF", typeof(PlanetGravity));
 		GameObject dest = k.P(PN + "/dest_point"), dest2 = k.P(PN + "/dest_point2");
 
 		// Builds: House (id 0), Field1-3 (ids 1-3), Altar (id 4).
