@@ -173,7 +173,7 @@ public class FarmingTests
 	[Fact]
 	public void Job19_AFishIsCaughtWhenTheHookIsInTheZoneAndTheWaterLilyGrowsInTheLake()
 	{
-		Session s = Play.Begin("first_init", "1", "Fishing_Rod_level", "1", "Larva", "1", "Water_lily_seed", "1", "EXP_POINTS", "100");
+		Session s = Play.Begin("first_init", "1", "Fishing_Rod_level", "4", "Larva", "1", "Water_lily_seed", "1", "EXP_POINTS", "100");
 		s.Do("tap " + PN + "/Lake");
 		s.Do("wait 3");
 		Assert.Contains("/Canvas/ActionsGUI/message: " + Language.Get("start_fishing", "Actions"), s.Do("screen"));
@@ -186,10 +186,10 @@ public class FarmingTests
 		FishingGUI fishing = Session.Find("/Canvas/FishingGUI").GetComponent<FishingGUI>();
 		for (int i = 0; i < 200 && !fishing.border.activeSelf; i++) s.Do("wait 0.02");
 		s.Do("click /Canvas/FishingGUI/fish_btn onFishAction");
-		Assert.Contains("/Canvas/FishingGUI/capture_panel/fish_counter: 1", s.Do("screen"));
+		Assert.Contains("/Canvas/FishingGUI/capture_panel/fish_counter: 2", s.Do("screen"));
 		s.Do("click /Canvas/FishingGUI/capture_panel EndFish");
 		s.Do("wait 3");
-		Assert.Equal(1, Play.Count("Fish"));
+		Assert.Equal(2, Play.Count("Fish"));               // two with a level 4 rod
 		Assert.Equal(105, Play.Count("EXP_POINTS"));
 		Assert.True(Session.Find(PN + "/Character/model").activeSelf);
 		s.Do("tap " + PN + "/Lake");
