@@ -57,6 +57,11 @@ public static partial class Scenes
 		main.Magic_btn = k.P(M + "/Magic_btn");
 		main.text_wishes_btn = Label(k, M + "/wishes_Btn");
 		main.wishes_Btn = k.P(M + "/wishes_Btn");
+		// A met wish lights its star on the wishes button (and the hint hand beside it for a new player).
+		main.wish_star = k.P(M + "/wishes_Btn/wish_star", typeof(Image));
+		main.wish_star.GetComponent<Image>().sprite = Kit.Spr("Wish_star");
+		main.tuto_wish_hand = k.P(M + "/wishes_Btn/tuto_wish_hand", typeof(Image));
+		main.tuto_wish_hand.GetComponent<Image>().sprite = Kit.Spr("Hand");
 		Label(k, M + "/break_action_Btn");
 		main.break_action_Btn = k.P(M + "/break_action_Btn");
 		Label(k, M + "/end_action_Btn");
