@@ -175,8 +175,8 @@ public class CombatTests
 		s.Quit();
 		Assert.Equal("1", Play.Value("Enemies_enabled"));
 		Session s2 = Play.Open(dir);
-		s2.Do("wait 4");
-		s2.Do("click /CanvasTitle StartButton");
+		s2.Do("wait 5");
+		s2.Do("click /CanvasTitle/MainTitle/Menu/StartButton StartButton");
 		s2.Do("wait 2");
 		Assert.Equal("0", Play.Value("Enemies_enabled"));
 		Assert.Equal(ActionsGUI.ACTION_TYPE.ENEMIES_LOOT, MainActivity.getInstance().actions_GUI.current_action_type);
