@@ -1,5 +1,4 @@
 // Jobs 13-19: planting, fields, water, garden pots, barn and kiwis, the mine wheel, fishing and the water lily.
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
