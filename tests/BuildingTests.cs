@@ -92,29 +92,21 @@ public class BuildingTests
 	public void AtFiftyCampfiresAndWellsThePanelStaysShutWithBuildingsLimit()
 	{
 		// 45 saved wells (slots 5-49, all a reload brings back) on the far side; five campfires are built, each in
-		// 1 s with the periapt (which shortens the action times of the whole process: put back at the end).
+		// 1 s with the periapt.
 		string[] kv = { "Hammer_level", "2", "Periapt", "1", "Stone", "25", "LEVEL", "30" };
 		for (int i = 5; i < 50; i++)
 			kv = kv.Concat(new[] { "build_" + i + "_type", "Well", "build_" + i + "_positionX", ((i % 9 - 4) * 4).ToString(),
 				"build_" + i + "_positionY", ((i / 9 - 3) * 4).ToString(), "build_" + i + "_positionZ", "20", "build_" + i + "_level", "1" }).ToArray();
-		try
+		Session s = Hammer(kv);
+		for (int i = 0; i < 5; i++)
 		{
-			Session s = Hammer(kv);
-			for (int i = 0; i < 5; i++)
-			{
-				Assert.Contains("panel /Canvas/BuildingsGUI", Panel(s));
-				s.Do("click /Canvas/BuildingsGUI/campfire Build 0");
-				s.Do("wait 2");
-			}
-			Assert.Equal(50, MainActivity.getInstance().builds_manager.getNumTotalBuilds());
-			Assert.DoesNotContain("panel /Canvas/BuildingsGUI", Panel(s));
-			Assert.Contains("There is no room for more buildings.", s.Do("wait 4"));
+			Assert.Contains("panel /Canvas/BuildingsGUI", Panel(s));
+			s.Do("click /Canvas/BuildingsGUI/campfire Build 0");
+			s.Do("wait 2");
 		}
-		finally
-		{
-			Params.CUT_TREE_TIME = Params.BREAK_ROCK_TIME = Params.CROP_ACTION_TIME = 15f;
-			Params.BUILD_ACTION_TIME = 30f;
-		}
+		Assert.Equal(50, MainActivity.getInstance().builds_manager.getNumTotalBuilds());
+		Assert.DoesNotContain("panel /Canvas/BuildingsGUI", Panel(s));
+		Assert.Contains("There is no room for more buildings.", s.Do("wait 4"));
 	}
 
 	[Fact]

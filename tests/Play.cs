@@ -1,6 +1,7 @@
 // Starts the game through the start (host/) over a save folder, the way a player's run does.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -20,10 +21,15 @@ static class Play
 		return dir;
 	}
 
-	/// <summary>Starts the title over that folder (Params' tunables back to the first commit's values, as in a new process).</summary>
+	// Params' tunables as a new process has them (a Periapt or a prayer changes them for the rest of a process).
+	static readonly System.Collections.Generic.Dictionary<System.Reflection.FieldInfo, object> tunables =
+		typeof(Params).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+			.Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+
+	/// <summary>Starts the title over that folder, with Params' tunables back to a new process's values.</summary>
 	public static Session Open(string dir)
 	{
-		typeof(Params).TypeInitializer.Invoke(null, null);
+		foreach (var t in tunables) t.Key.SetValue(null, t.Value);
 		Session s = Session.Start(dir);
 		UnityEngine.Random.InitState(7);
 		return s;
