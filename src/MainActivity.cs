@@ -61,8 +61,8 @@ public class MainActivity : Activity {
 
     public static MainActivity getInstance() {
 		if(_instance == null) {
-			// Creates a fresh host object only when no instance was assigned; nothing in this
-			// class sets _instance from Awake.
+			// Creates a fresh host object only when no instance was assigned; Awake assigns it
+			// first, so a call made while Awake runs gets this same instance.
 			_instance = new GameObject("MainActivity").gameObject.AddComponent<MainActivity>();
 			ActivityManager.getInstance().register(_instance);
 			Activity.moveToActivitiesGroup(_instance);
@@ -100,6 +100,7 @@ public class MainActivity : Activity {
 	/// the rest of Awake.
 	/// </summary>
 	private void Awake() {
+        _instance = this;
         //inicializacion de gameobjects
         meteo = GameObject.Find("/Weather/Meteo");
         // Effects and alerts start hidden so the event coroutines can enable them on demand.
