@@ -239,7 +239,8 @@ namespace UnityEngine
         static void Send(Collider self, Collider other, bool enter)
         {
             GameObject go = self.m_GameObject;
-            if (self.m_Destroyed || go == null || go.m_Destroyed) return;
+            // An object deactivated by an earlier message of this step gets no more (its colliders left the scene).
+            if (self.m_Destroyed || go == null || go.m_Destroyed || !go.m_ActiveInHierarchy) return;
             List<Component> comps = go.m_Components;
             for (int i = 0; i < comps.Count; i++)
             {
