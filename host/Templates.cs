@@ -24,6 +24,16 @@ public static partial class Scenes
 		GameObject meteo = Kit.Tagged(k.P(TP + "Meteo", typeof(CrystalRockController), typeof(Renderer)), "Crystal");
 		meteo.GetComponent<CrystalRockController>().type = "Meteo";
 		Kit.Box(meteo, new Vector3(0.8f, 1f, 0.8f));
+		// Its impact (MeteorController, four children): what it touches in its first half second burns. The rock's
+		// kinematic body keeps the impact from touching the rock itself; taps pass through it.
+		k.P(TP + "Meteo", typeof(Rigidbody)).GetComponent<Rigidbody>().isKinematic = true;
+		MeteorController impact = Kit.Tagged(k.P(TP + "Meteo/impact", typeof(MeteorController)), "No action").GetComponent<MeteorController>();
+		Kit.Sphere(impact.gameObject, 0.6f);
+		impact.smoke = k.P(TP + "Meteo/impact/smoke", typeof(ParticleSystem));
+		impact.smoke.SetActive(false);
+		impact.explosion = k.P(TP + "Meteo/impact/explosion", typeof(ParticleSystem));
+		k.P(TP + "Meteo/impact/fire", typeof(ParticleSystem));
+		k.P(TP + "Meteo/impact/rocks", typeof(Renderer));
 
 		// Floating status labels (parented to /Canvas/CombatGUI).
 		k.P(TP + "TimeStatus", typeof(RectTransform));
