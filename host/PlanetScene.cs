@@ -286,10 +286,11 @@ public static partial class Scenes
 
 	static void Weather(Kit k, Light sun)
 	{
-		// The meteor falls (a plain move in its clip) from above onto the planet's upper front, where its trigger meets the planet's.
+		// The meteor falls (a plain move in its clip) from above onto the planet's lower front, the band the fields and
+		// some trees turn through, where its trigger meets the planet's or theirs.
 		GameObject meteor = k.P("/Weather/Meteo/meteor", typeof(MeteoController));
 		Kit.Sphere(meteor, 0.5f);
-		Vector3 hit = Kit.Dir(0, 55) * (Params.PLANET_RADIUS * Params.PLANET_SCALE);
+		Vector3 hit = Kit.Dir(0, -25) * (Params.PLANET_RADIUS * Params.PLANET_SCALE);
 		AnimationClip fall = Kit.Clip("Meteo_fall:2");
 		fall.moveFrom = hit + new Vector3(3, 8, -6);
 		fall.moveTo = hit * 0.95f;
