@@ -68,6 +68,7 @@ public static partial class Scenes
 		planet.transform.localScale = Vector3.one * Params.PLANET_SCALE;
 		planet.layer = 10;                                         // ignored by spawn checks
 		Kit.Sphere(planet, Params.PLANET_RADIUS, false);
+		k.P("/Planet/Ring", typeof(Renderer), typeof(RingRotation)); // the ring round the planet, spinning on its own
 		Material planetMat = Kit.Mat("Planet");
 		planet.GetComponent<Renderer>().material = planetMat;
 		k.P(PN + "/CGF");
@@ -303,6 +304,7 @@ public static partial class Scenes
 		dn.sun_light = sun;
 		dn.snow = snow;
 		CloudGenerator clouds = k.C<CloudGenerator>("/Clouds");
+		dn.clouds = clouds.gameObject;                             // shown on cloudy days
 		clouds.cloud = k.P("/Clouds/cloud", typeof(CloudLife), typeof(EllipsoidParticleEmitter));
 		clouds.amount = 3;
 		clouds.dist = 6;
