@@ -55,6 +55,7 @@ public static partial class Scenes
 		m.initext_canvas_group = Group(k, R + "/FirstInit/IniText", 0, true);
 		m.ini_text = k.C<Text>(R + "/FirstInit/IniText/Text");
 		m.crhistmas_canvas_group = Group(k, R + "/Christmas", 1, false);
+		k.C<Image>(R + "/Christmas/Snowflakes").sprite = Kit.Spr("Christmas");
 
 		m.ps4_Banner = Button(k, R + "/Banner");
 		Button(k, R + "/Banner/CloseButton");
