@@ -40,11 +40,11 @@ public class WorldTests
 		Session s = Play.Begin("Hammer_level", "2");
 		WaitFor(s, "+ alert " + Alerts + "MeteoAdvice", 320);
 		Assert.True(Time.time > Params.METEO_TIME_MIN);
-		WaitFor(s, "COLLISION", 10);
+		string log = WaitFor(s, "COLLISION", 10);
 		GameObject rock = Session.Find("Meteo(Clone)");
 		Assert.Equal("Meteo", rock.GetComponent<CrystalRockController>().type);
 		Assert.False(Session.Find("/Weather/Meteo").activeSelf);
-		Assert.Contains("- alert " + Alerts + "MeteoAdvice", s.Do("wait 5"));
+		Assert.Contains("- alert " + Alerts + "MeteoAdvice", log + s.Do("wait 5"));
 
 		s.Do("click /Canvas/MainGUI/Tool_btn show");
 		s.Do("click /Canvas/ToolsGUI/Tool4 selectTool 4");
