@@ -30,8 +30,10 @@ public static partial class Scenes
 		MineController mine = k.C<MineController>(PN + "/Mine");
 		StatueController statue = k.C<StatueController>(PN + "/Statue");
 
-		// ToolsGUI: one button per tool id (Tool1..Tool9, index id-1).
+		// ToolsGUI: one button per tool id (Tool1..Tool9, index id-1), each showing its tool's icon.
+		string[] toolNames = { "Shovel", "Axe", "Hoe", "Hammer", "Torch", "Sword", "Staff", "Tool8", "Bucket" };
 		tools.tool_buttons = Enumerable.Range(1, 9).Select(i => Button(k, C + "/ToolsGUI/Tool" + i)).ToArray();
+		for (int i = 0; i < 9; i++) tools.tool_buttons[i].GetComponent<Image>().sprite = Kit.Spr(toolNames[i]);
 		Button(k, C + "/ToolsGUI/CloseButton");
 
 		// MainGUI: buttons with their labels at child 0, bars, the typed dialog box, the recipe notice.
@@ -49,6 +51,7 @@ public static partial class Scenes
 		main.PV_bar = k.C<Image>(M + "/status_bars/PV_bar");
 		main.PM_bar = k.C<Image>(M + "/status_bars/PM_bar");
 		main.Exp_bar = k.C<Image>(M + "/status_bars/Exp/Exp_bar");
+		foreach (Image bar in new[] { main.PV_bar, main.PM_bar, main.Exp_bar }) bar.sprite = Kit.Spr(bar.name);
 		main.text_plant_btn = Label(k, M + "/TreeSeed_btn", seedsTree);
 		main.TreeSeed_btn = k.P(M + "/TreeSeed_btn");
 		main.text_build_btn = Label(k, M + "/Build_btn", buildings);
@@ -57,6 +60,11 @@ public static partial class Scenes
 		main.Magic_btn = k.P(M + "/Magic_btn");
 		main.text_wishes_btn = Label(k, M + "/wishes_Btn");
 		main.wishes_Btn = k.P(M + "/wishes_Btn");
+		// A met wish lights its star on the wishes button (and the hint hand beside it for a new player).
+		main.wish_star = k.P(M + "/wishes_Btn/wish_star", typeof(Image));
+		main.wish_star.GetComponent<Image>().sprite = Kit.Spr("Wish_star");
+		main.tuto_wish_hand = k.P(M + "/wishes_Btn/tuto_wish_hand", typeof(Image));
+		main.tuto_wish_hand.GetComponent<Image>().sprite = Kit.Spr("Hand");
 		Label(k, M + "/break_action_Btn");
 		main.break_action_Btn = k.P(M + "/break_action_Btn");
 		Label(k, M + "/end_action_Btn");
@@ -170,10 +178,11 @@ public static partial class Scenes
 		prayer.statue_controller = statue;
 
 		// BuildingsGUI: one button per building; the icon's parent is the button the panel greys out or hides.
+		// The special buildings' buttons start disabled under their locks; show enables the unlocked ones.
 		foreach (string n in new[] { "campfire", "well", "mine", "barn", "oven", "garden", "capsule", "statue" })
 		{
 			string p = Bg + "/" + n;
-			Button(k, p);
+			Button(k, p).GetComponent<Button>().enabled = n == "campfire" || n == "well";
 			Set(buildings, n + "_icon", k.C<Image>(p + "/icon"));
 			Set(buildings, n == "oven" ? "oven_tittle" : n + "_title", k.C<Text>(p + "/title"));
 			Set(buildings, n + "_mat0", k.C<Text>(p + "/mat0"));
