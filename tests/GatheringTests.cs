@@ -111,12 +111,12 @@ public class GatheringTests
 		}
 		string panel = Screen(s);
 		Assert.Contains("/Canvas/ActionsGUI/message: You found a mineral in the rock!", panel);
-		string[] minerals = { "Gold_Stone", "Silver_Stone", "Metal" };
-		int[] before = minerals.Select(Play.Count).ToArray();
+		// The mineral shown (gold 20 %, silver 30 %, metal 50 %) is the one OK gives.
+		string mineral = System.Text.RegularExpressions.Regex.Match(panel, @"Mat0/Icon: \[(\w+)\]").Groups[1].Value;
+		Assert.Contains(mineral, new[] { "Gold_Stone", "Silver_Stone", "Metal" });
+		int before = Play.Count(mineral);
 		s.Do("click /Canvas/ActionsGUI/ok_Btn doAction");
-		int[] gained = minerals.Select((m, i) => Play.Count(m) - before[i]).ToArray();
-		Assert.Equal(1, gained.Sum());
-		Assert.Equal(1, gained.Max());
+		Assert.Equal(before + 1, Play.Count(mineral));
 		Assert.DoesNotContain("panel /Canvas/ActionsGUI", Screen(s));
 	}
 
