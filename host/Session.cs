@@ -392,7 +392,7 @@ public class Session
 	{
 		List<string> lines = ScreenLines(true);
 		foreach (string l in lines) Console.WriteLine(l);
-		reported = Keyed(lines.Where(l => !l.StartsWith("world:")).ToList());
+		reported = Keyed(lines.Where(l => !l.StartsWith("world:") && !l.StartsWith("sky:")).ToList());
 	}
 
 	/// <summary>What a player sees: visible panels, alerts, usable menu groups, texts, icons (an image's sprite name,
@@ -408,7 +408,20 @@ public class Session
 		foreach (GameObject root in Engine.Roots())
 			if (root != null && root.name != "Templates" && !(covered && root.name == "Canvas")) Walk(root.transform, lines, seen, false, false);
 		if (world && seen.Count > 0 && !covered) lines.Add("world: " + string.Join(" ", seen));
+		if (world && !covered && Find("/Sun") != null) lines.Add(Sky());
 		return lines;
+	}
+
+	/// <summary>What the sky and the speakers give: the sun's colour, the weather that is out, what plays.</summary>
+	static string Sky()
+	{
+		Color sun = Find("/Sun").GetComponent<Light>().color;
+		string weather = string.Join(" ", new[] { "/Weather/Meteo", "/Weather/Rain", "/Weather/Snow", "/Clouds" }
+			.Select(Find).Where(g => g != null && ActiveInHierarchy(g)).Select(g => g.name.ToLowerInvariant()));
+		GameObject sound = Find("SoundManagerActivity");
+		string playing = sound == null ? "" : string.Join(", ", sound.GetComponents<AudioSource>().Where(a => a.isPlaying && a.volume > 0).Select(a => a.clip.name));
+		return string.Format(System.Globalization.CultureInfo.InvariantCulture, "sky: sun ({0:0.00} {1:0.00} {2:0.00}){3}; playing: {4}",
+			sun.r, sun.g, sun.b, weather.Length > 0 ? ", " + weather : "", playing);
 	}
 
 	static void Walk(Transform t, List<string> lines, List<string> seen, bool faded, bool hiddenGui)
