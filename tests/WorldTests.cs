@@ -18,6 +18,8 @@ public class WorldTests
 		return seen;
 	}
 
+	static string Sky(Session s) { return s.Do("screen").Split('\n').First(l => l.StartsWith("sky: ")); }
+
 	static FieldController Field(int i) { return Session.Find("/Planet/Planet_null/Builds/Field" + i).GetComponent<FieldController>(); }
 
 	static Transform Child(Transform t, string name) { return Session.Children(t).FirstOrDefault(c => c.name == name); }
@@ -97,6 +99,7 @@ public class WorldTests
 		Assert.Equal(1, Play.Count("Rain_enabled"));
 		s.Do("wait 3");
 		Assert.True(rain.isPlaying);
+		Assert.Contains(", rain", Sky(s));
 		WaitFor(s, "- alert " + Alerts + "RainAdvice", 20);
 		Assert.InRange(Time.time - from, 3 + Params.RAIN_TIME_DURATION - 1, 3 + Params.RAIN_TIME_DURATION + 1);
 		Assert.False(rain.isPlaying);
@@ -156,6 +159,7 @@ public class WorldTests
 		s.Do("wait 20");
 		Assert.True(Near(dn.sun_light.color, dn.SUN_LIGHT_NIGHT) && Near(dn.rim_color_Aux, dn.NIGHT_RIM_COLOR));
 		Assert.True(sm.IsPlayingSound(SoundManagerActivity.night_ambient) && !sm.IsPlayingSound(SoundManagerActivity.day_ambient));
+		Assert.Contains("night_ambient", Sky(s));
 		Assert.False(Session.Find("/Clouds").activeSelf || Session.Find("/Weather/Snow").activeSelf);
 		log += WaitFor(s, "START DAY", 200);
 		s.Do("wait 20");
@@ -254,6 +258,7 @@ public class WorldTests
 		Assert.False(sm.IsPlayingSound(SoundManagerActivity.click));
 		s.Do("click /Canvas/MainGUI touchCharacterButton");
 		Assert.True(sm.IsPlayingSound(SoundManagerActivity.click));
+		Assert.Contains("click", Sky(s));
 	}
 
 	[Fact]
