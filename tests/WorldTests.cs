@@ -156,12 +156,15 @@ public class WorldTests
 		Assert.Equal(xmas, planet.GetComponent<Renderer>().material == planet.GetComponent<PlanetRotation>().snow_mat);
 
 		string log = WaitFor(s, "START NIGHT", 420);
+		float night = Time.time;
+		Assert.InRange(night, 3 + 400, 3 + 400 + 15);                    // after the 3 s lead-in, a 400 s day
 		s.Do("wait 20");
 		Assert.True(Near(dn.sun_light.color, dn.SUN_LIGHT_NIGHT) && Near(dn.rim_color_Aux, dn.NIGHT_RIM_COLOR));
 		Assert.True(sm.IsPlayingSound(SoundManagerActivity.night_ambient) && !sm.IsPlayingSound(SoundManagerActivity.day_ambient));
 		Assert.Contains("night_ambient", Sky(s));
 		Assert.False(Session.Find("/Clouds").activeSelf || Session.Find("/Weather/Snow").activeSelf);
 		log += WaitFor(s, "START DAY", 200);
+		Assert.InRange(Time.time - night, 200 - 5, 200 + 5);              // a 200 s night
 		s.Do("wait 20");
 		Assert.True(Near(dn.sun_light.color, dn.SUN_LIGHT_DAY) && Near(dn.rim_color_Aux, dn.DAY_RIM_COLOR));
 		Assert.True(sm.IsPlayingSound(SoundManagerActivity.day_ambient) && !sm.IsPlayingSound(SoundManagerActivity.night_ambient));
