@@ -189,6 +189,15 @@ public class Session
 
 	// ---- touches --------------------------------------------------------------------------
 
+	// A finger on the view lands on the GUI instead while the fade or the fishing panel covers the screen.
+	static void Touching()
+	{
+		GameObject fade = Find("/Canvas/Fade"), fishing = Find("/Canvas/FishingGUI");
+		CanvasGroup g = fade == null ? null : fade.GetComponent<CanvasGroup>();
+		UnityEngine.EventSystems.EventSystem.PointerOverUI = (g != null && ActiveInHierarchy(fade) && g.blocksRaycasts && g.alpha > 0)
+			|| (fishing != null && ActiveInHierarchy(fishing) && Visible(fishing.GetComponent<FishingGUI>()));
+	}
+
 	/// <summary>A finger tap on the collider of the object at path, where the main camera shows it.</summary>
 	void Tap(string path)
 	{
@@ -205,6 +214,7 @@ public class Session
 		GameObject picked = Picked(c);
 		if (picked != go) Console.WriteLine("tap: " + path + " is hidden behind " + (picked == null ? "nothing" : PathOf(picked.transform)));
 		Vector3 sp = Camera.main.WorldToScreenPoint(c);
+		Touching();
 		Input.SetTouches(new Vector2(sp.x, sp.y));
 		Engine.Frame();
 		Input.SetTouches();
@@ -268,6 +278,7 @@ public class Session
 		const int steps = 10;
 		float w = UnityEngine.Screen.width, h = UnityEngine.Screen.height;
 		Vector2 start = new Vector2(Mathf.Clamp(w / 2 - dx / 2, 0, w), Mathf.Clamp(h / 2 - dy / 2, 0, h));
+		Touching();
 		Input.SetTouches(start);
 		Engine.Frame();
 		for (int i = 1; i <= steps; i++)
@@ -286,6 +297,7 @@ public class Session
 		const int steps = 10;
 		Vector2 c = new Vector2(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2);
 		float r0 = Mathf.Max(150f, -d / 2 + 20f);
+		Touching();
 		for (int i = 0; i <= steps; i++)
 		{
 			float r = r0 + d / 2 * i / steps;

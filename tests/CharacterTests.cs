@@ -95,7 +95,7 @@ public class CharacterTests
 	}
 
 	[Fact]
-	public void WhileFishingAPinchDoesNotZoomAndAfterItDoes()
+	public void WhileFishingADragOrAPinchDoesNotMoveTheViewAndAfterItDoes()
 	{
 		Session s = Play.Begin("Fishing_Rod_level", "1", "Larva", "1");
 		Transform cam = Session.Find("/Camera_null").transform;
@@ -110,6 +110,10 @@ public class CharacterTests
 		s.Do("pinch 900");
 		s.Do("wait 1");
 		Assert.Equal(-18f, cam.position.z, 1);
+		Transform house = Session.Find("/Planet/Planet_null/Builds/House").transform;
+		Vector3 before = house.position;
+		s.Do("drag 300 0");
+		Assert.True(Vector3.Distance(before, house.position) < 1f);
 		// No tap on the fish: the line comes back empty and the view is given back.
 		Assert.Contains("panel /Canvas/MainGUI", s.Do("wait 20"));
 		s.Do("pinch 900");

@@ -207,7 +207,7 @@ namespace UnityEngine
             s_Defer = 0; s_Frame = 0; s_Dirty = false;
             QuitRequested = false;
             Physics.Clear(); Animation.s_All.Clear(); Camera.s_All.Clear();
-            Time.Reset(); Input.Clear(); Screen.Reset(); QualitySettings.Reset(); RenderSettings.Reset();
+            Time.Reset(); Input.Clear(); EventSystems.EventSystem.PointerOverUI = false; Screen.Reset(); QualitySettings.Reset(); RenderSettings.Reset();
             AudioListener.volume = 1f;
             Resources.Clear();
             PlayerPrefs.Load();

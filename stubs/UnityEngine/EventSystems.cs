@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.EventSystems. The pointer is never over UI here (the host presses
-// UI buttons by calling their methods), so world taps always go through.
+// Stand-in for the Unity engine: UnityEngine.EventSystems. The host presses UI buttons by calling their methods;
+// the pointer counts as over UI only while the host says a screen-covering panel takes the touches.
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : Behaviour
@@ -12,8 +12,11 @@ namespace UnityEngine.EventSystems
             set => s_Current = value;
         }
 
-        public bool IsPointerOverGameObject() => false;
-        public bool IsPointerOverGameObject(int pointerId) => false;
+        /// <summary>Engine-side setter: set by the host while a panel covering the view is up.</summary>
+        public static bool PointerOverUI;
+
+        public bool IsPointerOverGameObject() => PointerOverUI;
+        public bool IsPointerOverGameObject(int pointerId) => PointerOverUI;
     }
 
     public interface IEventSystemHandler { }
