@@ -68,6 +68,7 @@ public static partial class Scenes
 		planet.transform.localScale = Vector3.one * Params.PLANET_SCALE;
 		planet.layer = 10;                                         // ignored by spawn checks
 		Kit.Sphere(planet, Params.PLANET_RADIUS, false);
+		k.P("/Planet/Ring", typeof(Renderer), typeof(RingRotation)); // the ring round the planet, spinning on its own
 		Material planetMat = Kit.Mat("Planet");
 		planet.GetComponent<Renderer>().material = planetMat;
 		k.P(PN + "/CGF", typeof(PlanetGravity));
@@ -286,10 +287,11 @@ public static partial class Scenes
 
 	static void Weather(Kit k, Light sun)
 	{
-		// The meteor falls (a plain move in its clip) from above onto the planet's upper front, where its trigger meets the planet's.
+		// The meteor falls (a plain move in its clip) from above onto the planet's lower front, the band the fields and
+		// some trees turn through, where its trigger meets the planet's or theirs.
 		GameObject meteor = k.P("/Weather/Meteo/meteor", typeof(MeteoController));
 		Kit.Sphere(meteor, 0.5f);
-		Vector3 hit = Kit.Dir(0, 55) * (Params.PLANET_RADIUS * Params.PLANET_SCALE);
+		Vector3 hit = Kit.Dir(0, -25) * (Params.PLANET_RADIUS * Params.PLANET_SCALE);
 		AnimationClip fall = Kit.Clip("Meteo_fall:2");
 		fall.moveFrom = hit + new Vector3(3, 8, -6);
 		fall.moveTo = hit * 0.95f;
@@ -302,6 +304,7 @@ public static partial class Scenes
 		dn.sun_light = sun;
 		dn.snow = snow;
 		CloudGenerator clouds = k.C<CloudGenerator>("/Clouds");
+		dn.clouds = clouds.gameObject;                             // shown on cloudy days
 		clouds.cloud = k.P("/Clouds/cloud", typeof(CloudLife), typeof(EllipsoidParticleEmitter));
 		clouds.amount = 3;
 		clouds.dist = 6;
