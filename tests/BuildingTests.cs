@@ -19,14 +19,7 @@ public class BuildingTests
 		return s;
 	}
 
-	static Session Tool(Session s, int tool)
-	{
-		s.Do("click /Canvas/MainGUI/Tool_btn show");
-		s.Do("click /Canvas/ToolsGUI/Tool" + tool + " selectTool " + tool);
-		return s;
-	}
-
-	static Session Hammer(params string[] kv) { return Tool(Start(Dir(new[] { "Hammer_level", "1" }.Concat(kv).ToArray())), 4); }
+	static Session Hammer(params string[] kv) { return Play.Hold(Start(Dir(new[] { "Hammer_level", "1" }.Concat(kv).ToArray())), 4); }
 
 	static string Panel(Session s) { s.Do("click /Canvas/MainGUI/Build_btn show"); return s.Do("screen"); }
 
@@ -36,7 +29,7 @@ public class BuildingTests
 	public void HammerBuildsACampfireAtTheMarkerInBuildTimeOverHammerLevelAndItIsBackAfterARestart()
 	{
 		string dir = Dir("Hammer_level", "2", "Stone", "7", "Wood", "3", "LEVEL", "30");
-		Session s = Tool(Start(dir), 4);
+		Session s = Play.Hold(Start(dir), 4);
 		string panel = Panel(s);
 		Assert.Contains("/Canvas/BuildingsGUI/campfire/mat0: 5", panel);
 		Assert.Contains("/Canvas/BuildingsGUI/well/mat0: 3/10", panel);
@@ -201,7 +194,7 @@ public class BuildingTests
 		Assert.Equal(2, field.field_level);
 		Assert.True(field.fences1.activeSelf);
 		// Wheat grows in 120 s on a level-1 field, half that on level 2.
-		Tool(s, 3);
+		Play.Hold(s, 3);
 		s.Do("tap " + B + "Field1");
 		s.Do("wait 3");
 		s.Do("click /Canvas/SeedsGUI/layout/Wheat selectSeed Wheat");
@@ -265,7 +258,7 @@ public class BuildingTests
 		Assert.Equal(new[] { 4, 4 }, new[] { "Wood", "Stone" }.Select(Play.Count).ToArray());
 		Assert.Contains("/Canvas/CraftGUI/recipes_text: Hoe 2: Wood 4/10, Metal 2/3", s.Do("screen"));
 		s.Do("click /Canvas/CraftGUI hide");
-		Tool(s, 3);
+		Play.Hold(s, 3);
 		s.Do("tap " + B + "Field1");
 		Assert.Contains("panel /Canvas/SeedsGUI", s.Do("wait 4") + s.Do("screen"));
 	}

@@ -135,14 +135,12 @@ public class CharacterTests
 		Assert.DoesNotContain("panel /Canvas/ToolsGUI", hoe);
 		Assert.Contains("/Canvas/MainGUI/Tool_btn/tool: [Hoe]", hoe);
 		Assert.Contains("/Canvas/MainGUI/TreeSeed_btn/Text: PLANT", hoe);
-		s.Do("click /Canvas/MainGUI/Tool_btn show");
-		s.Do("click /Canvas/ToolsGUI/Tool4 selectTool 4");
+		Play.Hold(s, 4);
 		string hammer = s.Do("screen");
 		Assert.Contains("/Canvas/MainGUI/Tool_btn/tool: [Hammer]", hammer);
 		Assert.Contains("/Canvas/MainGUI/Build_btn/Text: BUILD", hammer);
 		Assert.DoesNotContain("TreeSeed_btn", hammer);
-		s.Do("click /Canvas/MainGUI/Tool_btn show");
-		s.Do("click /Canvas/ToolsGUI/Tool7 selectTool 7");
+		Play.Hold(s, 7);
 		string staff = s.Do("screen");
 		Assert.Contains("/Canvas/MainGUI/Tool_btn/tool: [Staff]", staff);
 		Assert.Contains("/Canvas/MainGUI/Magic_btn/Text: SPELLS", staff);
@@ -178,8 +176,7 @@ public class CharacterTests
 	public void BreakStopsALockedActionWithNoRewardAndEndFinishesItForACrystal()
 	{
 		Session s = Play.Begin("Hammer_level", "1", "Crystal", "1", "build_4_level", "1");
-		s.Do("click /Canvas/MainGUI/Tool_btn show");
-		s.Do("click /Canvas/ToolsGUI/Tool4 selectTool 4");
+		Play.Hold(s, 4);
 		int stone = Play.Count("Stone");
 		s.Do("tap /Planet/Planet_null/Rocks/Rock1");
 		string locked = s.Do("wait 6");
@@ -208,8 +205,7 @@ public class CharacterTests
 	public void WithNoCrystalEndIsNotOfferedAndSelectingDuringTheLockSaysDontDisturb()
 	{
 		Session s = Play.Begin("Hammer_level", "1");
-		s.Do("click /Canvas/MainGUI/Tool_btn show");
-		s.Do("click /Canvas/ToolsGUI/Tool4 selectTool 4");
+		Play.Hold(s, 4);
 		int stone = Play.Count("Stone");
 		s.Do("tap /Planet/Planet_null/Rocks/Rock1");
 		string locked = s.Do("wait 6");

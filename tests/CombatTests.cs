@@ -40,18 +40,11 @@ public class CombatTests
 
 	static bool Said(Session s, string key, float seconds) { Until(s, seconds, () => Shows(key)); return Shows(key); }
 
-	static void Tool(Session s, int id)
-	{
-		s.Do("click /Canvas/MainGUI/Tool_btn show");
-		s.Do("click /Canvas/ToolsGUI/Tool" + id + " selectTool " + id);
-		Assert.Equal(id, MainActivity.getInstance().tool_selected);
-	}
-
 	[Fact]
 	public void BuildingTheWellTheActiveWishAsksForLightsTheWishStar()
 	{
 		Session s = Play.Begin("first_init", "1", "LEVEL", "1", "EXP_POINTS", "100", "Hammer_level", "1", "Wood", "20", "Stone", "20", "type0_current_wish", "3");
-		Tool(s, 4);
+		Play.Hold(s, 4);
 		s.Do("click /Canvas/MainGUI/Build_btn show");
 		s.Do("click /Canvas/BuildingsGUI/well Build 1");
 		string log = s.Do("wait 32");
@@ -126,7 +119,7 @@ public class CombatTests
 		Assert.Contains("/Canvas/AlertsGUI/EnemyAdvice/Counter: 3", log);
 		Assert.Equal("1", Play.Value("Enemies_enabled"));
 		Assert.All(Enemies().enemies_controllers, e => Assert.True(e.enemy_type == EnemyController.ENEMY_TYPE.LYME || e.enemy_type == EnemyController.ENEMY_TYPE.BAT));
-		Tool(s, 6);
+		Play.Hold(s, 6);
 		while (Enemies().enemies_controllers.Count > 0)
 		{
 			EnemyController e = Enemies().enemies_controllers[0];
@@ -188,7 +181,7 @@ public class CombatTests
 		Session s = Play.Begin("first_init", "1", "LEVEL", "3", "EXP_POINTS", "230", "Staff_level", "1", "INTELLIGENCE", "2",
 			"Crystal", "1", "build_4_level", "1");
 		WaitForRaid(s);
-		Tool(s, 7);
+		Play.Hold(s, 7);
 		EnemyController far = Enemies().enemies_controllers.OrderBy(Dist).Last();
 		Assert.True(Dist(far) >= 5f);
 		s.Do("tap " + Path(far));
@@ -198,10 +191,10 @@ public class CombatTests
 		EnemyController e = Enemies().enemies_controllers.OrderBy(Dist).First();
 		if (Dist(e) >= 4.5f)
 		{
-			Tool(s, 1);
+			Play.Hold(s, 1);
 			s.Do("tap " + Path(e));
 			for (int i = 0; i < 200 && Dist(e) >= 4.5f; i++) s.Do("wait 0.05");
-			Tool(s, 7);
+			Play.Hold(s, 7);
 		}
 		int pv = e.current_PV;
 		s.Do("tap " + Path(e));

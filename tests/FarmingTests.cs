@@ -10,12 +10,6 @@ public class FarmingTests
 	static readonly string[] NearWell = { "build_5_type", "Well", "build_5_positionX", "4", "build_5_positionY", "-3", "build_5_positionZ", "-19", "build_5_level", "1" };
 
 	// Opens the tools panel from the tool button and picks the tool, as a player does.
-	static void Hold(Session s, int tool)
-	{
-		s.Do("click /Canvas/MainGUI/Tool_btn show");
-		s.Do("click /Canvas/ToolsGUI/Tool" + tool + " selectTool " + tool);
-	}
-
 	static string Say(string key) { return Language.Get(key, "Arco_dialog"); }
 
 	static string[] With(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }
@@ -41,7 +35,7 @@ public class FarmingTests
 	public void Job13_ThePlantButtonPlantsATreeAndAFlowerThatComeBackAfterARestart()
 	{
 		Session s = Play.Begin("first_init", "1", "Hoe_level", "1", "Pinion", "2", "Daisy", "1", "EXP_POINTS", "100");
-		Hold(s, 3);
+		Play.Hold(s, 3);
 		s.Do("click /Canvas/MainGUI/TreeSeed_btn show");
 		Assert.Contains("/Canvas/SeedsTreeGUI/layout/Pinion/count/Text: 2", s.Do("screen"));
 		s.Do("click /Canvas/SeedsTreeGUI/layout/Pinion plantTree 0");
@@ -67,7 +61,7 @@ public class FarmingTests
 	public void Job14_AFieldSownWithTheHoeGrowsOnItsTimerAndIsHarvestedForSixAtLevelThree()
 	{
 		Session s = Play.Begin("first_init", "1", "Hoe_level", "1", "Wheat", "1", "build_1_type", "Field", "build_1_level", "3", "EXP_POINTS", "100");
-		Hold(s, 3);
+		Play.Hold(s, 3);
 		s.Do("tap " + PN + "/Builds/Field1");
 		s.Do("wait 4");
 		Assert.Contains("/Canvas/SeedsGUI/layout/Wheat/count/Text: 1", s.Do("screen"));
@@ -218,7 +212,7 @@ public class FarmingTests
 	// Opens the hoe's seed panel and returns what Arco says meanwhile.
 	static string PlantPanel(Session s)
 	{
-		Hold(s, 3);
+		Play.Hold(s, 3);
 		s.Do("click /Canvas/MainGUI/TreeSeed_btn show");
 		Assert.DoesNotContain("panel /Canvas/SeedsTreeGUI", s.Do("screen"));
 		return s.Do("wait 8");
@@ -245,7 +239,7 @@ public class FarmingTests
 	{
 		Session s = Play.Begin("first_init", "1", "Hoe_level", "3", "Wheat", "1", "field_1_state", "3", "field_1_crop_type", "Wheat", "field_1_infected", "1");
 		Assert.Equal("4", Play.Value("field_1_state"));             // LOST
-		Hold(s, 3);
+		Play.Hold(s, 3);
 		s.Do("tap " + PN + "/Builds/Field2");
 		Assert.Contains(Say("another_well"), s.Do("wait 8"));
 		Assert.DoesNotContain("panel /Canvas/SeedsGUI", s.Do("screen"));

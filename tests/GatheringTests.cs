@@ -8,13 +8,6 @@ public class GatheringTests
 	const string PN = "/Planet/Planet_null";
 
 	// Shows the tools panel and holds the tool, as a player does with the tool button.
-	static void Hold(Session s, int tool)
-	{
-		s.Do("click /Canvas/MainGUI/Tool_btn show");
-		s.Do("click /Canvas/ToolsGUI/Tool" + tool + " selectTool " + tool);
-		Assert.Equal(tool, MainActivity.getInstance().tool_selected);
-	}
-
 	// Taps a pickable and lets the character walk there and pick it up.
 	static string Pick(Session s, GameObject go)
 	{
@@ -43,7 +36,7 @@ public class GatheringTests
 	public void Job9_TheAxeCutsATreeIntoWoodAndExperience()
 	{
 		Session s = Play.Begin("Axe_level", "1");
-		Hold(s, 2);
+		Play.Hold(s, 2);
 		string log = s.Do("tap " + PN + "/Forest/Pine1") + s.Do("wait 10");
 		Assert.Contains("Cut tree", log);
 		Assert.Contains("/Canvas/MainGUI/lock_character/Text: 15s", log);
@@ -94,7 +87,7 @@ public class GatheringTests
 	public void Job11_TheHammerBreaksARockIntoStoneAndSometimesAMineral()
 	{
 		Session s = Play.Begin("Hammer_level", "2");
-		Hold(s, 4);
+		Play.Hold(s, 4);
 		string log = s.Do("tap " + PN + "/Rocks/Rock1") + s.Do("wait 12");
 		Assert.Contains("Break Stone", log);
 		Assert.Contains("/Canvas/MainGUI/lock_character/Text: 7s", log);
@@ -124,7 +117,7 @@ public class GatheringTests
 	public void Job12_AStrongHammerMinesCrystalsAndTeachesTheStaff()
 	{
 		Session s = Play.Begin("Hammer_level", "2");
-		Hold(s, 4);
+		Play.Hold(s, 4);
 		string log = s.Do("tap " + PN + "/Rocks/CrystalRock2") + s.Do("wait 25");
 		Assert.Contains("Break Crystal", log);
 		Assert.Contains("/Canvas/MainGUI/lock_character/Text: 7s", log);
@@ -140,14 +133,14 @@ public class GatheringTests
 	{
 		// A planted pine regrowing after a cut; an axe and a level-1 hammer made; level 3 (225 exp), so raids come.
 		Session s = Play.Begin(Pine(2, 0).Concat(new[] { "Axe_level", "1", "Hammer_level", "1", "LEVEL", "3", "EXP_POINTS", "225" }).ToArray());
-		Hold(s, 2);
+		Play.Hold(s, 2);
 		int exp = Play.Count("EXP_POINTS");
 		string log = s.Do("tap " + PN + "/Trees/Pine1(Clone)") + s.Do("wait 3");
 		Assert.Contains("Cut tree", log);
 		Assert.DoesNotContain("lock_character", log);
 		Assert.Null(Drop("Wood"));
 		Assert.Equal(exp, Play.Count("EXP_POINTS"));
-		Hold(s, 4);
+		Play.Hold(s, 4);
 		log = s.Do("tap " + PN + "/Rocks/CrystalRock1") + s.Do("wait 10");
 		Assert.Contains("Dialog_text: I need a better hammer to break crystals.", log);
 		Assert.DoesNotContain("Break Crystal", log);
@@ -155,7 +148,7 @@ public class GatheringTests
 		for (int i = 0; i < 25 && MainActivity.getInstance().enemies_manager.enemies_controllers.Count == 0; i++) s.Do("wait 30");
 		Assert.NotEmpty(MainActivity.getInstance().enemies_manager.enemies_controllers);
 		log = s.Do("tap " + PN + "/Rocks/Rock1") + s.Do("wait 5");
-		Hold(s, 2);
+		Play.Hold(s, 2);
 		log += s.Do("tap " + PN + "/Forest/Pine1") + s.Do("wait 5");
 		Assert.Contains("Dialog_text: Too dangerous! There are enemies around.", log);
 		Assert.DoesNotContain("Break Stone", log);
@@ -185,7 +178,7 @@ public class GatheringTests
 	{
 		// The altar at level 1 holds 150 crystals; the unique rock has 2 left.
 		Session s = Play.Begin("first_init", "1", "Hammer_level", "2", "Crystal", "143", "Crystal_Unique_Rock", "2", "build_4_level", "1");
-		Hold(s, 4);
+		Play.Hold(s, 4);
 		for (int i = 0; i < 12 && Session.Find("Meteo(Clone)") == null; i++) s.Do("wait 30");
 		string log = s.Do("tap " + Session.PathOf(Session.Find("Meteo(Clone)").transform)) + s.Do("wait 25");
 		Assert.Contains("Break Crystal", log);

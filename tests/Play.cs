@@ -48,6 +48,15 @@ static class Play
 		return s;
 	}
 
+	/// <summary>Picks a tool on the tools panel, as a player does.</summary>
+	public static Session Hold(Session s, int tool)
+	{
+		s.Do("click /Canvas/MainGUI/Tool_btn show");
+		s.Do("click /Canvas/ToolsGUI/Tool" + tool + " selectTool " + tool);
+		Assert.Equal(tool, MainActivity.getInstance().tool_selected);
+		return s;
+	}
+
 	public static int Count(string key) { return MainActivity.getInstance().getNumObject(key); }
 	public static string Value(string key) { return PlayerPrefs.GetString(key, ""); }
 }

@@ -21,12 +21,6 @@ public class TradeAndRewardTests
 	static int PV() { return int.Parse(Play.Value("Arco_PV")); }
 	static string Text(string key, string sheet) { return Language.Get(key, sheet); }
 
-	static void Torch(Session s)
-	{
-		s.Do("click /Canvas/MainGUI/Tool_btn show");
-		s.Do("click /Canvas/ToolsGUI/Tool5 selectTool 5");
-	}
-
 	// Waits for the merchant ship to land, walks to it and returns the merchant its dialog shows (after a first visit's introduction).
 	static string Visit(Session s)
 	{
@@ -66,7 +60,7 @@ public class TradeAndRewardTests
 		s.Do("wait 3.2");
 		Assert.Equal(pv + 5, PV());                                    // 5 * level^2 every 3 s while standing in it
 
-		Torch(s);
+		Play.Hold(s, 5);
 		s.Do("tap " + Camp);
 		s.Do("wait 2.5");
 		GameObject flame = Session.Find(Flame);
@@ -94,7 +88,7 @@ public class TradeAndRewardTests
 	public void ShortOfWoodTheFireIsNotLitAndATorchIsNotLitAtAnUnlitCampfire()
 	{
 		Session s = Play.Begin(With(Fire, "Wood", "1", "Torch_level", "1"));
-		Torch(s);
+		Play.Hold(s, 5);
 		s.Do("tap " + Camp);
 		string seen = s.Do("wait 3") + s.Do("screen");
 		Assert.Contains("ActionsGUI/message: " + Text("no_wood", "Actions"), seen);
@@ -275,8 +269,7 @@ public class TradeAndRewardTests
 		{
 			Session s = Play.Begin("first_init", "1", "field_1_state", "3", "field_1_crop_type", "Wheat", "Hoe_level", "4", "Wheat", "0");
 			UnityEngine.Random.InitState(seed);
-			s.Do("click /Canvas/MainGUI/Tool_btn show");
-			s.Do("click /Canvas/ToolsGUI/Tool3 selectTool 3");
+			Play.Hold(s, 3);
 			s.Do("tap " + PN + "/Builds/Field1");
 			string seen = s.Do("wait 12");
 			Assert.Equal(3, Play.Count("Wheat"));

@@ -48,8 +48,7 @@ public class WorldTests
 		Assert.False(Session.Find("/Weather/Meteo").activeSelf);
 		Assert.Contains("- alert " + Alerts + "MeteoAdvice", log + s.Do("wait 5"));
 
-		s.Do("click /Canvas/MainGUI/Tool_btn show");
-		s.Do("click /Canvas/ToolsGUI/Tool4 selectTool 4");
+		Play.Hold(s, 4);
 		Assert.DoesNotContain("hidden", s.Do("tap " + Session.PathOf(rock.transform)));
 		WaitFor(s, "Break Crystal", 30);
 		s.Do("wait 10");
