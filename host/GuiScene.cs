@@ -107,7 +107,6 @@ public static partial class Scenes
 
 		// Seed pickers: child 1 is the grid, its child 0 a header, then one entry per key (child 2 / child 0 = count).
 		SeedsGUI seeds = k.C<SeedsGUI>(C + "/SeedsGUI");
-		seeds.objects_keys = Crops.ToArray();          // "Cotton", as the fields, piles and templates spell it
 		seeds.seeds_names = Grid(k, C + "/SeedsGUI", Crops);
 		seeds.background_panel = k.P(C + "/SeedsGUI/background_panel").GetComponent<RectTransform>();
 		seeds.layout = k.C<GridLayoutGroup>(C + "/SeedsGUI/layout");
