@@ -263,28 +263,15 @@ public class Kit
 	}
 }
 
-/// <summary>Plain vector maths the host needs (world centre of a collider, directions).</summary>
+/// <summary>Plain vector maths the host needs (world centre of a collider, angles).</summary>
 public static class Geometry
 {
 	public static Vector3 Centre(Collider c)
 	{
-		if (c is BoxCollider b) return World(c.transform, b.center);
-		if (c is SphereCollider s) return World(c.transform, s.center);
+		if (c is BoxCollider b) return c.transform.TransformPoint(b.center);
+		if (c is SphereCollider s) return c.transform.TransformPoint(s.center);
 		return c.transform.position;
 	}
 
-	/// <summary>World point of a point local to t: scaled, rotated and moved by t and each parent.</summary>
-	public static Vector3 World(Transform t, Vector3 p)
-	{
-		for (; t != null; t = t.parent)
-		{
-			Vector3 s = t.localScale;
-			p = t.localRotation * new Vector3(p.x * s.x, p.y * s.y, p.z * s.z) + t.localPosition;
-		}
-		return p;
-	}
-
-	public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-	public static Vector3 Norm(Vector3 v) { float l = Mathf.Sqrt(Dot(v, v)); return l < 1e-6f ? Vector3.zero : v * (1f / l); }
 	public static float Wrap(float deg) { deg %= 360f; return deg > 180f ? deg - 360f : deg < -180f ? deg + 360f : deg; }
 }

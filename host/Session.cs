@@ -207,7 +207,7 @@ public class Session
 		if (col == null || !col.enabled) { Console.WriteLine("tap: " + path + " has no enabled collider"); return; }
 		// Turns the planet (one-finger drags, as a player would) until the object faces the camera; the planet
 		// itself (centred at the origin) is tapped unturned, at the middle of its disc.
-		bool whole = Geometry.Dot(Geometry.Centre(col), Geometry.Centre(col)) < 1e-6f;
+		bool whole = Geometry.Centre(col).sqrMagnitude < 1e-6f;
 		for (int i = 0; i < 3 && !whole && !(Facing(Geometry.Centre(col)) && Picked(Geometry.Centre(col)) == go); i++)
 			TurnToward(Geometry.Centre(col));
 		Vector3 c = Geometry.Centre(col);
@@ -225,7 +225,7 @@ public class Session
 	static bool Facing(Vector3 p)
 	{
 		Vector3 cam = Camera.main.transform.position;
-		return Geometry.Dot(Geometry.Norm(p), Geometry.Norm(cam)) > 0.55f;
+		return Vector3.Dot(p.normalized, cam.normalized) > 0.55f;
 	}
 
 	// What the game's own tap raycast would pick at the point (ActionsManager's rules: water, the character and
@@ -257,7 +257,7 @@ public class Session
 		float yaw = Geometry.Wrap(Mathf.Atan2(cam.x, cam.z) * Mathf.Rad2Deg - Mathf.Atan2(p.x, p.z) * Mathf.Rad2Deg);
 		Drag(-yaw / DegPerPixel(), 0);
 		Frames(2);
-		Vector3 d = Geometry.Norm(p = RotatedY(p, yaw));
+		Vector3 d = (p = RotatedY(p, yaw)).normalized;
 		float lat = Mathf.Asin(Mathf.Clamp(d.y, -1f, 1f)) * Mathf.Rad2Deg;
 		Drag(0, -lat / DegPerPixel());
 		Frames(2);

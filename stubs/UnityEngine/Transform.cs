@@ -56,6 +56,8 @@ namespace UnityEngine
             MarkDirty();
         }
 
+        public Vector3 TransformPoint(Vector3 p) => new Vector3(SN.Vector3.Transform(p.Num, World));
+
         public Vector3 position
         {
             get => new Vector3(World.Translation);
