@@ -27,10 +27,22 @@ public class Purchaser : MonoBehaviour, IStoreListener {
 		else if(productId == "periapt") {
 			MainActivity.getInstance().addNumObject("Periapt", 1);
 		}
-		else {
-			// The game names no contents for the other packs.
-			Debug.Log("Purchaser: " + productId + " paid, nothing to grant");
-			return;
+		// The packs hold what their names say; the amounts are not in the scripts, so they are made up here.
+		else if(productId == "builder_pack") {
+			MainActivity.getInstance().addNumObject("Wood", 20);
+			MainActivity.getInstance().addNumObject("Stone", 20);
+			MainActivity.getInstance().addNumObject("Metal", 10);
+		}
+		else if(productId == "crystal_treasure") {
+			MainActivity.getInstance().addNumObject("Crystal", 10);
+		}
+		else if(productId == "coins_treasure") {
+			MainActivity.getInstance().addNumObject("Coin", 100);
+		}
+		else if(productId == "miner_pack") {
+			MainActivity.getInstance().addNumObject("Metal", 10);
+			MainActivity.getInstance().addNumObject("Silver_Stone", 10);
+			MainActivity.getInstance().addNumObject("Gold_Stone", 10);
 		}
 		Debug.Log("Purchaser: " + productId + " granted");
 	}

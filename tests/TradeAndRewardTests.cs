@@ -219,6 +219,11 @@ public class TradeAndRewardTests
 
 		StandInStore.Pay("periapt");                                    // only the test pays
 		Assert.Equal(1, Play.Count("Periapt"));
+		int metal = Play.Count("Metal");
+		StandInStore.Pay("miner_pack");                                 // a pack adds the ores its name says
+		Assert.Equal(metal + 10, Play.Count("Metal"));
+		Assert.Equal(10, Play.Count("Silver_Stone"));
+		Assert.Equal(10, Play.Count("Gold_Stone"));
 	}
 
 	[Fact]
