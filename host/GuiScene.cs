@@ -259,7 +259,8 @@ public static partial class Scenes
 		}).ToArray();
 	}
 
-	/// <summary>A shop slot: Button + ShopSlot, with the given children (a "/Text" part makes a Text, else an Image).</summary>
+	/// <summary>A shop slot: Button + ShopSlot, with the given children (a "/Text" part makes a Text, else an Image with a
+	/// blank sprite, as the slot prefab's icon has one).</summary>
 	static GameObject Slot(Kit k, string path, ShopGUI shop, bool seller, params string[] parts)
 	{
 		GameObject s = Button(k, path);
@@ -267,7 +268,7 @@ public static partial class Scenes
 		slot.seller = seller;
 		slot.shop_GUI = shop;
 		foreach (string part in parts)
-			if (part.EndsWith("Text")) k.C<Text>(path + "/" + part); else k.C<Image>(path + "/" + part);
+			if (part.EndsWith("Text")) k.C<Text>(path + "/" + part); else k.C<Image>(path + "/" + part).sprite = Kit.Spr("Blank");
 		return s;
 	}
 

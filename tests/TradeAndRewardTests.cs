@@ -120,6 +120,13 @@ public class TradeAndRewardTests
 		int price = Shown(screen, slot, "price"), stock = Shown(screen, slot, "count");
 		for (int i = 0; i < stock; i++) s.Do("click " + slot + " action");
 		Assert.Contains("not interactable", s.Do("click " + slot + " action"));   // the merchant's stock is all in the basket
+		// One back out of the basket: its goods slot is found past goods slots never shown.
+		Assert.DoesNotContain("Exception", s.Do("click /Canvas/ShopGUI/Basket/Slot0 action"));
+		string back = s.Do("screen");
+		Assert.Equal(stock - 1, Shown(back, "/Canvas/ShopGUI/Basket/Slot0", "count"));
+		Assert.Equal(1, Shown(back, slot, "count"));
+		Assert.Contains("ShopGUI/coins_text: - " + (stock - 1) * price, back);
+		s.Do("click " + slot + " action");
 		s.Do("click " + Slot(screen, book) + " action");
 		s.Do("click /Canvas/ShopGUI/transaction_btn Sell");
 		Assert.Equal(1000 - stock * price - 250, Play.Count("Coin"));
