@@ -424,7 +424,8 @@ public class Session
 		return lines;
 	}
 
-	/// <summary>What the sky and the speakers give: the sun's colour, the weather that is out, what plays.</summary>
+	/// <summary>What the sky and the speakers give: the sun's colour, the weather that is out, the camera's distance from
+	/// the planet (the zoom), what plays.</summary>
 	static string Sky()
 	{
 		Color sun = Find("/Sun").GetComponent<Light>().color;
@@ -432,8 +433,9 @@ public class Session
 			.Select(Find).Where(g => g != null && ActiveInHierarchy(g)).Select(g => g.name.ToLowerInvariant()));
 		GameObject sound = Find("SoundManagerActivity");
 		string playing = sound == null ? "" : string.Join(", ", sound.GetComponents<AudioSource>().Where(a => a.isPlaying && a.volume > 0).Select(a => a.clip.name));
-		return string.Format(System.Globalization.CultureInfo.InvariantCulture, "sky: sun ({0:0.00} {1:0.00} {2:0.00}){3}; playing: {4}",
-			sun.r, sun.g, sun.b, weather.Length > 0 ? ", " + weather : "", playing);
+		float view = Vector3.Distance(Camera.main.transform.position, Find("/Planet").transform.position);
+		return string.Format(System.Globalization.CultureInfo.InvariantCulture, "sky: sun ({0:0.00} {1:0.00} {2:0.00}){3}; view at {5:0.0}; playing: {4}",
+			sun.r, sun.g, sun.b, weather.Length > 0 ? ", " + weather : "", playing, view);
 	}
 
 	static void Walk(Transform t, List<string> lines, List<string> seen, bool faded, bool hiddenGui)

@@ -87,10 +87,12 @@ public class CharacterTests
 		Assert.Equal(6.5f, RenderSettings.fogStartDistance, 1);
 		Assert.Equal(9.5f, RenderSettings.fogEndDistance, 1);
 		Assert.Equal(11f, Camera.main.farClipPlane, 1);
+		Assert.Contains("; view at 12.0;", s.Do("screen"));               // the player sees the zoom
 		s.Do("pinch -900");
 		s.Do("wait 2");
 		Assert.Equal(-18f, cam.position.z, 1);
 		Assert.Equal(12.5f, RenderSettings.fogStartDistance, 1);
+		Assert.Contains("; view at 18.0;", s.Do("screen"));
 		s.Quit();
 	}
 
