@@ -180,8 +180,16 @@ public class GatheringTests
 		Session s = Play.Begin("first_init", "1", "Hammer_level", "2", "Crystal", "143", "Crystal_Unique_Rock", "2", "build_4_level", "1");
 		Play.Hold(s, 4);
 		for (int i = 0; i < 12 && Session.Find("Meteo(Clone)") == null; i++) s.Do("wait 30");
-		string log = s.Do("tap " + Session.PathOf(Session.Find("Meteo(Clone)").transform)) + s.Do("wait 25");
-		Assert.Contains("Break Crystal", log);
+		string meteo = Session.PathOf(Session.Find("Meteo(Clone)").transform);
+		string log = s.Do("tap " + meteo);
+		for (int i = 0; i < 600 && !log.Contains("Break Crystal"); i++) log += s.Do("wait 0.05");
+		// Tapped again as the mining ends (its time over the hammer's level, then half a second): pressed and released
+		// in the two frames before the one in which the rock goes, so its collider is back on for that frame's contacts.
+		float end = Time.time + Params.BREAK_ROCK_TIME / 2 + 0.5f;
+		while (Time.time < end - 0.175f) log += s.Do("wait 0.05");
+		log += s.Do("tap " + meteo) + s.Do("wait 25");
+		Assert.DoesNotContain("ERROR", log);
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "Break Crystal"));
 		Assert.Equal(146, Play.Count("Crystal"));
 		Assert.Null(Session.Find("Meteo(Clone)"));
 		Assert.Equal("1", Play.Value("Staff_enabled"));

@@ -132,6 +132,9 @@ namespace UnityEngine
                     MonoBehaviour b = s_LateUpdates[i];
                     if (!b.m_Destroyed && b.m_Enabled && b.m_GameObject.m_ActiveInHierarchy) Call(b, b.m_Messages.LateUpdate, "LateUpdate");
                 }
+                // Destroy takes effect after the frame's updates, before the trigger contacts (the next frame's physics).
+                for (int i = 0; i < s_ToDestroy.Count; i++) DestroyNow(s_ToDestroy[i]);
+                s_ToDestroy.Clear();
                 Physics.Step();
                 s_EndOfFrame = true;
                 RunRoutines(true);
