@@ -38,6 +38,9 @@ public static partial class Scenes
 		tools.tool_buttons = Enumerable.Range(1, 9).Select(i => Button(k, C + "/ToolsGUI/Tool" + i)).ToArray();
 		for (int i = 0; i < 9; i++) tools.tool_buttons[i].GetComponent<Image>().sprite = Kit.Spr(toolNames[i]);
 		Button(k, C + "/ToolsGUI/CloseButton");
+		// The craft panel's hint hand for a new player: it points at the hoe until Hoe_level is not 0.
+		k.C<Image>(C + "/CraftGUI/tuto_hoe_hand").sprite = Kit.Spr("Hand");
+		k.C<HandAnimation>(C + "/CraftGUI/tuto_hoe_hand").key = "Hoe";
 
 		// MainGUI: buttons with their labels at child 0, bars, the typed dialog box, the recipe notice.
 		// The recipe notice slides in from its rest position (300, 100), which is off screen.
@@ -64,10 +67,11 @@ public static partial class Scenes
 		main.text_wishes_btn = Label(k, M + "/wishes_Btn");
 		main.wishes_Btn = k.P(M + "/wishes_Btn");
 		// A met wish lights its star on the wishes button (and the hint hand beside it for a new player).
-		main.wish_star = k.P(M + "/wishes_Btn/wish_star", typeof(Image));
+		main.wish_star = k.P(M + "/wishes_Btn/wish_star", typeof(Image), typeof(StarAnimation));
 		main.wish_star.GetComponent<Image>().sprite = Kit.Spr("Wish_star");
 		main.tuto_wish_hand = k.P(M + "/wishes_Btn/tuto_wish_hand", typeof(Image));
 		main.tuto_wish_hand.GetComponent<Image>().sprite = Kit.Spr("Hand");
+		k.C<HandAnimation>(M + "/wishes_Btn/tuto_wish_hand").key = "Wish 1";
 		Label(k, M + "/break_action_Btn");
 		main.break_action_Btn = k.P(M + "/break_action_Btn");
 		Label(k, M + "/end_action_Btn");
@@ -226,14 +230,15 @@ public static partial class Scenes
 
 		// Alerts: the event advices MainActivity finds, the video-reward advice (child 1 icon, child 3 "+N",
 		// child 4 / child 1 label), the raid counter and the character's state alerts.
-		foreach (string n in new[] { "MeteoAdvice", "RainAdvice", "InfectAdvice", "SpaceshipAdvice" }) k.P(Al + "/" + n, typeof(Image));
+		foreach (string n in new[] { "MeteoAdvice", "RainAdvice", "InfectAdvice", "SpaceshipAdvice" }) k.P(Al + "/" + n, typeof(Image), typeof(ScaleOnEnable));
+		k.P(Al + "/VideoRewardAdvice", typeof(ScaleOnEnable));
 		foreach (string n in new[] { "background", "icon", "label" }) k.P(Al + "/VideoRewardAdvice/" + n, typeof(Image));
 		k.C<Text>(Al + "/VideoRewardAdvice/amount");
 		Button(k, Al + "/VideoRewardAdvice/play", main);
 		k.P(Al + "/VideoRewardAdvice/play/icon", typeof(Image));
 		k.C<Text>(Al + "/VideoRewardAdvice/play/Text");
 		EnemiesManager enemies = k.C<EnemiesManager>(PN + "/Enemies");
-		enemies.Enemy_advice = k.P(Al + "/EnemyAdvice", typeof(Image));
+		enemies.Enemy_advice = k.P(Al + "/EnemyAdvice", typeof(Image), typeof(ScaleOnEnable));
 		enemies.Enemy_counter = k.C<Text>(Al + "/EnemyAdvice/Counter");
 		enemies.Enemy_advice.SetActive(false);
 		CharacterSpecialStates states = k.C<CharacterSpecialStates>(PN + "/Character");

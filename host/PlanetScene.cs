@@ -86,6 +86,10 @@ public static partial class Scenes
 			Kit.Tagged(f, "TouchElement");
 			FieldController fc = f.GetComponent<FieldController>();
 			fc.id_field = i;
+			// The field's label (child 0 its border, shown while a crop grows) turns to the camera.
+			k.P(PN + "/Builds/Field" + i + "/canvas", typeof(lookAtCamera));
+			fc.border = k.C<Image>(PN + "/Builds/Field" + i + "/canvas/border");
+			fc.icon = k.C<Image>(PN + "/Builds/Field" + i + "/canvas/icon");
 			fc.crop_null = Enumerable.Range(0, 7).Select(j =>
 			{
 				GameObject c = k.P(PN + "/Builds/Field" + i + "/Crop" + j);
@@ -132,7 +136,7 @@ public static partial class Scenes
 		GameObject mine = Kit.Tagged(k.Surface(PN + "/Mine", -55, 20, typeof(MineController)), "TouchElement");
 		Kit.Box(mine, new Vector3(5, 5, 5));
 		// MineAdvice: child 3 holds the label text.
-		mine.GetComponent<MineController>().MineAdvice = k.P(PN + "/Mine/MineAdvice");
+		mine.GetComponent<MineController>().MineAdvice = k.P(PN + "/Mine/MineAdvice", typeof(lookAtCamera));
 		foreach (string n in new[] { "Back", "Icon", "Arrow" }) k.P(PN + "/Mine/MineAdvice/" + n, typeof(RectTransform), typeof(Image));
 		k.C<Text>(PN + "/Mine/MineAdvice/Label/Text");
 
@@ -147,7 +151,7 @@ public static partial class Scenes
 			PotController pc = pot.GetComponent<PotController>();
 			pc.id_pot = i;
 			pc.flower_point = k.P(PN + "/Garden/Pot" + i + "/flower_point").transform;
-			pc.canvas = k.P(PN + "/Garden/Pot" + i + "/canvas");
+			pc.canvas = k.P(PN + "/Garden/Pot" + i + "/canvas", typeof(lookAtCamera));
 			pc.border = k.C<Image>(PN + "/Garden/Pot" + i + "/canvas/border");
 			pc.icon = k.C<Image>(PN + "/Garden/Pot" + i + "/canvas/icon");
 			return pc;
@@ -210,10 +214,10 @@ public static partial class Scenes
 		return go;
 	}
 
-	/// <summary>A tree: layer 8, touchable, with the inactive pickable its fruit and wood drop from.</summary>
+	/// <summary>A tree: layer 8, touchable, burnable (BurnController), with the inactive pickable its fruit and wood drop from.</summary>
 	static GameObject Tree(Kit k, string path, Vector3 size)
 	{
-		GameObject t = Kit.Tagged(k.P(path, typeof(TreeController), typeof(Renderer)), "TouchElement", 8);
+		GameObject t = Kit.Tagged(k.P(path, typeof(TreeController), typeof(BurnController), typeof(Renderer)), "TouchElement", 8);
 		Kit.Box(t, size);
 		GameObject drop = Drop(k, path + "/drop_element", "Wood");
 		drop.SetActive(false);

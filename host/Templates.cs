@@ -36,7 +36,7 @@ public static partial class Scenes
 		k.P(TP + "Meteo/impact/rocks", typeof(Renderer));
 
 		// Floating status labels (parented to /Canvas/CombatGUI).
-		k.P(TP + "TimeStatus", typeof(RectTransform));
+		k.P(TP + "TimeStatus", typeof(RectTransform), typeof(ScaleAnimation));
 		TimeStatusController ts = k.C<TimeStatusController>(TP + "TimeStatus");
 		ts.canvas_group = k.C<CanvasGroup>(TP + "TimeStatus");
 		ts.counter_txt = k.C<Text>(TP + "TimeStatus/counter_txt");

@@ -66,15 +66,15 @@ public static partial class Scenes
 
 		// The alert panel outlives the title canvases (MainLoadScene uses it after the load).
 		AlertsGUI a = k.C<AlertsGUI>(A);
-		a.quit_panel = k.P(A + "/QuitPanel");
+		a.quit_panel = k.P(A + "/QuitPanel", typeof(ScaleOnEnable));
 		a.quit_text = k.C<Text>(A + "/QuitPanel/Text");
 		Button(k, A + "/QuitPanel/YesButton");
 		Button(k, A + "/QuitPanel/NoButton");
-		a.reset_panel = k.P(A + "/ResetPanel");
+		a.reset_panel = k.P(A + "/ResetPanel", typeof(ScaleOnEnable));
 		a.reset_text = k.C<Text>(A + "/ResetPanel/Text");
 		Button(k, A + "/ResetPanel/YesButton");
 		Button(k, A + "/ResetPanel/NoButton");
-		a.review_panel = k.P(A + "/ReviewPanel");
+		a.review_panel = k.P(A + "/ReviewPanel", typeof(ScaleOnEnable));
 		a.review_text = k.C<Text>(A + "/ReviewPanel/Text");
 		a.never_text = Label(k, A + "/ReviewPanel/NeverButton");
 		Button(k, A + "/ReviewPanel/RateButton");
