@@ -62,8 +62,10 @@ public static partial class Scenes
 			e.b_can_move = type != EnemyController.ENEMY_TYPE.CARNIVOROUS_PLANT && type != EnemyController.ENEMY_TYPE.POISON_FLOWER && type != EnemyController.ENEMY_TYPE.JAGGY_MUSHROOM;
 		}
 
-		// Trees (layer 8) and flowers (picked; FlowerController.flower_type = the template name).
-		foreach (string n in new[] { "Pine1", "Pine2", "Encine1", "Encine2", "Encine3", "Bush", "Cherry_tree" }) Tree(k, TP + n, new Vector3(0.6f, 2.5f, 0.6f));
+		// Trees (layer 8) and flowers (picked; FlowerController.flower_type = the template name). Each tree template stands
+		// apart: a reload switches several on in one frame, and touching trees burn each other (BurnController).
+		string[] trees = { "Pine1", "Pine2", "Encine1", "Encine2", "Encine3", "Bush", "Cherry_tree" };
+		for (int i = 0; i < trees.Length; i++) Tree(k, TP + trees[i], new Vector3(0.6f, 2.5f, 0.6f)).transform.localPosition = new Vector3(i, 0, 0);
 		foreach (string n in new[] { "Daisy", "Rose", "Blue_tear" })
 		{
 			Pickable(k, TP + n, n, new Vector3(0.4f, 0.5f, 0.4f));

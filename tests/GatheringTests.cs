@@ -182,6 +182,7 @@ public class GatheringTests
 		for (int i = 0; i < 12 && Session.Find("Meteo(Clone)") == null; i++) s.Do("wait 30");
 		string meteo = Session.PathOf(Session.Find("Meteo(Clone)").transform);
 		string log = s.Do("tap " + meteo);
+		Assert.DoesNotContain("Break Crystal", log);                    // the walk comes first, so the end is timed below
 		for (int i = 0; i < 600 && !log.Contains("Break Crystal"); i++) log += s.Do("wait 0.05");
 		// Tapped again as the mining ends (its time over the hammer's level, then half a second): pressed and released
 		// in the two frames before the one in which the rock goes, so its collider is back on for that frame's contacts.
