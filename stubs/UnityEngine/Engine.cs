@@ -133,13 +133,11 @@ namespace UnityEngine
                     if (!b.m_Destroyed && b.m_Enabled && b.m_GameObject.m_ActiveInHierarchy) Call(b, b.m_Messages.LateUpdate, "LateUpdate");
                 }
                 // Destroy takes effect after the frame's updates, before the trigger contacts (the next frame's physics).
-                for (int i = 0; i < s_ToDestroy.Count; i++) DestroyNow(s_ToDestroy[i]);
-                s_ToDestroy.Clear();
+                DestroyPending();
                 Physics.Step();
                 s_EndOfFrame = true;
                 RunRoutines(true);
-                for (int i = 0; i < s_ToDestroy.Count; i++) DestroyNow(s_ToDestroy[i]);
-                s_ToDestroy.Clear();
+                DestroyPending();
                 if (s_PendingScene != null)
                 {
                     string scene = s_PendingScene;
@@ -408,6 +406,13 @@ namespace UnityEngine
         internal static void DestroyLater(Object o)
         {
             if ((object)o != null && !o.m_Destroyed) s_ToDestroy.Add(o);
+        }
+
+        // Carries out the Destroys asked for so far (those they cause too).
+        static void DestroyPending()
+        {
+            for (int i = 0; i < s_ToDestroy.Count; i++) DestroyNow(s_ToDestroy[i]);
+            s_ToDestroy.Clear();
         }
 
         internal static void DestroyNow(Object o)
