@@ -22,9 +22,8 @@ public class ActionsManager : MonoBehaviour
         // count as a world tap.
         if (Input.GetMouseButtonDown(0))
         {
-            // Reads the first touch even though the press comes from the mouse API; this depends
-            // on a touch being present.
-            if (!EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+            // A press with no touch (a mouse) asks for the mouse pointer, -1.
+            if (!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
             {
                 ini_action_time = Time.time;
             }

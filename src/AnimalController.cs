@@ -130,8 +130,8 @@ public class AnimalController : MonoBehaviour
         if (animal_state == ANIMAL_STATE.SPAWN && col.gameObject.layer != 10)
         {
             Debug.Log("Spawn collision");
-            setRandomPosition();
             correct_position = false;
+            setRandomPosition();
         }
         if (animal_state == ANIMAL_STATE.PATROL && col.gameObject.layer != 10)
         {
@@ -202,7 +202,7 @@ public class AnimalController : MonoBehaviour
                 {
                     yield return new WaitForEndOfFrame();
                 }
-                if (b_can_move && Random.Range(0, CHANGE_WAIT_TO_PATROL_PROBABILITY) == 0)
+                if (b_can_move && animal_state == ANIMAL_STATE.WAITING && Random.Range(0, CHANGE_WAIT_TO_PATROL_PROBABILITY) == 0)
                 {
                     changeStateTo(ANIMAL_STATE.PATROL);
                 }
@@ -224,7 +224,8 @@ public class AnimalController : MonoBehaviour
                     animal_model.transform.LookAt(dest_point.transform.position);
                     animal_model.transform.localEulerAngles = new Vector3(0.0f, animal_model.transform.localEulerAngles.y, 0.0f);
                 }
-                changeStateTo(ANIMAL_STATE.WAITING);
+                if (animal_state == ANIMAL_STATE.PATROL)
+                    changeStateTo(ANIMAL_STATE.WAITING);
                 anim.CrossFade("Animal@Idle");
             }
             else if (animal_state == ANIMAL_STATE.FLEE)
@@ -295,7 +296,7 @@ public class AnimalController : MonoBehaviour
             new_drop_element.transform.localPosition = new Vector3(0.0f, 1.0f, 0.0f);
             // Instantiating as a child first places the effect relative to the animal; reparenting
             // to the grandparent keeps it alive after this object is destroyed.
-            new_drop_element.transform.localRotation = new Quaternion(0.0f, 0.0f, 0.0f, 0.0f);
+            new_drop_element.transform.localRotation = Quaternion.identity;
             new_drop_element.transform.SetParent(transform.parent.parent);
             new_drop_element.GetComponent<PickableData>().key = drop_key;
             new_drop_element.GetComponent<PickableData>().quantity = DROP_ELEMENT_QUANTITY * Level;

@@ -86,8 +86,9 @@ public class BarnController : MonoBehaviour
         alert.SetActive(true);
         b_ready = true;
         SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.alert, 0.0f, false, 0.2f);
-        // Clearing straw means the next empty visit asks for a refill.
-        updateStraw(false);
+        // The straw is eaten; it stays saved until the milk is taken, so a barn left ready is ready
+        // again after a restart.
+        straw.SetActive(false);
     }
 
     private void OnTriggerEnter(Collider col)
@@ -100,6 +101,8 @@ public class BarnController : MonoBehaviour
                 if (b_ready)
                 {
                     b_ready = false;
+                    // Clearing straw means the next empty visit asks for a refill.
+                    updateStraw(false);
                     MainActivity.getInstance().addNumObject("Milk", MainActivity.getInstance().getNumObject("Sheep"), true);
                     alert.SetActive(false);
                     SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.sheep, 0.0f, false, 0.2f);

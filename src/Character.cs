@@ -104,11 +104,6 @@ public class Character : MonoBehaviour {
 			}else if(speed>MAX_SPEED){
 				speed=MAX_SPEED;
 			}
-			// Carrying the bucket pins speed at the minimum, whatever the ramp computed.
-			if(MainActivity.getInstance().tool_selected==(int)ToolsGUI.TOOLS.TOOL_BUCKET){
-				speed=1.1f;
-			}
-
 			if(MainActivity.getInstance().tool_selected==(int)ToolsGUI.TOOLS.TOOL_SHOVEL){
 				anim.CrossFade("Run2");
 			}else if(MainActivity.getInstance().tool_selected==(int)ToolsGUI.TOOLS.TOOL_BUCKET){
@@ -120,6 +115,11 @@ public class Character : MonoBehaviour {
 			// the destination, so the idle pose replaces the run clip chosen above.
 			if(speed==1.1f){
 				anim.CrossFade("Idle");
+			}
+			// Carrying the bucket pins speed at the minimum, whatever the ramp computed; it is
+			// pinned after the check above, so the bucket walks.
+			if(MainActivity.getInstance().tool_selected==(int)ToolsGUI.TOOLS.TOOL_BUCKET){
+				speed=1.1f;
 			}
 			transform.position= Vector3.MoveTowards(transform.position,dest_point.position,(speed)*Time.deltaTime);
 
@@ -604,6 +604,7 @@ public class Character : MonoBehaviour {
 			anim["UseHoe"].normalizedTime=1;
 			anim["UseHoe"].speed=-1;
 			anim.CrossFade("UseHoe");
+			ini_time2=Time.time;
 			while(Time.time-ini_time2<anim["UseHoe"].length && is_doingLockAction()){
 				yield return new WaitForEndOfFrame();
 			}
@@ -648,6 +649,7 @@ public class Character : MonoBehaviour {
 			anim["UseHoe"].normalizedTime=1;
 			anim["UseHoe"].speed=-1;
 			anim.CrossFade("UseHoe");
+			ini_time2=Time.time;
 			while(Time.time-ini_time2<anim["UseHoe"].length && is_doingLockAction()){
 				yield return new WaitForEndOfFrame();
 			}

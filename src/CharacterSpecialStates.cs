@@ -24,6 +24,8 @@ public class CharacterSpecialStates : MonoBehaviour
     public Material normal_mat;
     public Material invisible_mat;
 
+    Coroutine poisoned_coroutine;
+
     /// <summary>
     /// Alerts start hidden; each state's coroutine turns its own alert on.
     /// </summary>
@@ -77,7 +79,7 @@ public class CharacterSpecialStates : MonoBehaviour
             switch (special_state)
             {
                 case SPECIAL_STATE.POISONED:
-                    StartCoroutine(PoisonedSate());
+                    poisoned_coroutine = StartCoroutine(PoisonedSate());
                     break;
                 case SPECIAL_STATE.GIANT:
                     StartCoroutine(GiantState());
@@ -93,12 +95,11 @@ public class CharacterSpecialStates : MonoBehaviour
     }
 
     /// <summary>
-    /// StopAllCoroutines also ends any running giant or invisible coroutine, leaving its state in
-    /// the list and its scale or material unrestored.
+    /// Stops only the poison coroutine; a giant or invisible state runs on to its end.
     /// </summary>
     public void removePoisonedState()
     {
-        StopAllCoroutines();
+        StopCoroutine(poisoned_coroutine);
         Poisoned_alert.SetActive(false);
         special_states.Remove(SPECIAL_STATE.POISONED);
         poison_cloud.GetComponent<ParticleSystem>().Stop();

@@ -188,10 +188,9 @@ public class EnemyController : MonoBehaviour {
     private void OnTriggerEnter (Collider col) {
         if(enemy_state == ENEMY_STATE.SPAWN && col.gameObject.layer != 10) {
             Debug.Log("Spawn collision");
-            setRandomPosition();
-            // Set after setRandomPosition, which has already stopped this coroutine and started a
-            // fresh one, so the flag is read by the new check.
+            // Set before setRandomPosition, whose fresh check sets it again for the new spot.
             correct_position = false;
+            setRandomPosition();
         }
 
         if(enemy_state == ENEMY_STATE.PATROL && col.gameObject.layer != 10) {
@@ -214,7 +213,7 @@ public class EnemyController : MonoBehaviour {
 
         if(enemy_type == ENEMY_TYPE.FIRE_DEMON && col.gameObject.layer == 4) {
             // Three such hits bring a full-health fire demon to zero.
-            damageEnemy(PV/3);
+            damageEnemy((int)Mathf.Ceil(PV/3f));
             WishActivity.getInstance().updateCondition(3, 18, 1);
         }
 
@@ -410,7 +409,7 @@ public class EnemyController : MonoBehaviour {
             GameObject new_element = Instantiate(drop_element);
             new_element.transform.SetParent(this.transform);
             new_element.transform.localPosition = new Vector3(0,1.0f,0);
-            new_element.transform.localRotation = new Quaternion(0,0,0,0);
+            new_element.transform.localRotation = Quaternion.identity;
 
             new_element.transform.SetParent(this.transform.parent.parent);
             new_element.GetComponent<PickableData>().key = drop_elements[enemy_type];
@@ -492,10 +491,12 @@ public class EnemyController : MonoBehaviour {
 
     /// <summary>
     /// Starts an attack only for an enemy the camera can see and the player is close to, and never
-    /// while it is spawning, frozen or already attacking.
+    /// while it is spawning, frozen or already attacking, nor while the player is dead or
+    /// invisible.
     /// </summary>
     void Update () {
-        if(enemy_mesh.GetComponent<Renderer>().isVisible && Vector3.Distance(this.transform.position, character.transform.position) < MIN_ATTACK_MODE_DISTANCE && enemy_state != ENEMY_STATE.FROZEN && enemy_state != ENEMY_STATE.ATACK && enemy_state != ENEMY_STATE.SPAWN) {
+        if(enemy_mesh.GetComponent<Renderer>().isVisible && Vector3.Distance(this.transform.position, character.transform.position) < MIN_ATTACK_MODE_DISTANCE && enemy_state != ENEMY_STATE.FROZEN && enemy_state != ENEMY_STATE.ATACK && enemy_state != ENEMY_STATE.SPAWN
+            && character.GetComponent<Character>().current_PV > 0 && !character.GetComponent<Character>().isInvisible()) {
             enable_movement = false;
             changeStateTo(ENEMY_STATE.ATACK);
             dest_point.transform.position = character.transform.position;

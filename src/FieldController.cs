@@ -195,7 +195,7 @@ public class FieldController : MonoBehaviour, ITouchableObject {
 					GameObject crop_g_object = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName(crop_type));
 					crop_g_object.transform.SetParent(crop_null[i].transform);
 					crop_g_object.transform.localPosition = new Vector3(0,0,0);
-					crop_g_object.transform.localRotation = new Quaternion(0,0,0,0);
+					crop_g_object.transform.localRotation = Quaternion.identity;
 					crop_g_object.transform.GetChild(0).transform.localEulerAngles = new Vector3(0,Random.Range(0,360),0);
 					float final_scale_crop = crop_g_object.transform.localScale.x;
 					crop_g_object.transform.localScale=new Vector3(0,0,0);
@@ -214,14 +214,15 @@ public class FieldController : MonoBehaviour, ITouchableObject {
 					float crop_eule_angle = Random.Range(0,360);
 					if(crop_null[i].transform.childCount>0){
 						// The GROWING model's rotation is copied onto the ripe model, so the crop
-						// keeps its facing when it is swapped.
+						// keeps its facing when it is swapped. It goes at once, so that an infected
+						// crop's LOST below replaces the ripe model and not this one again.
 						crop_eule_angle = crop_null[i].transform.GetChild(0).transform.GetChild(0).localEulerAngles.y;
-						Destroy(crop_null[i].transform.GetChild(0).gameObject);
+						DestroyImmediate(crop_null[i].transform.GetChild(0).gameObject);
 					}
 					GameObject crop_g_object = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName(crop_type));
 					crop_g_object.transform.SetParent(crop_null[i].transform);
 					crop_g_object.transform.localPosition = new Vector3(0,0,0);
-					crop_g_object.transform.localRotation = new Quaternion(0,0,0,0);
+					crop_g_object.transform.localRotation = Quaternion.identity;
 					crop_g_object.transform.GetChild(1).transform.localEulerAngles = new Vector3(0,crop_eule_angle,0);
 					float final_scale_crop = crop_g_object.transform.localScale.x;
 					crop_g_object.transform.localScale=new Vector3(0.5f,0.5f,0.5f);
@@ -251,7 +252,7 @@ public class FieldController : MonoBehaviour, ITouchableObject {
 					GameObject crop_g_object = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName(crop_type));
 					crop_g_object.transform.SetParent(crop_null[i].transform);
 					crop_g_object.transform.localPosition = new Vector3(0,0,0);
-					crop_g_object.transform.localRotation = new Quaternion(0,0,0,0);
+					crop_g_object.transform.localRotation = Quaternion.identity;
 					crop_g_object.transform.GetChild(1).transform.localEulerAngles = new Vector3(0,crop_eule_angle,0);
 					float final_scale_crop = crop_g_object.transform.localScale.x;
 					crop_g_object.transform.localScale=new Vector3(0.5f,0.5f,0.5f);
@@ -279,9 +280,10 @@ public class FieldController : MonoBehaviour, ITouchableObject {
 
 	IEnumerator waitNextPhase(float time_to_change){
 		float ini_time = Time.time;
+		FIELD_STATE wait_state = field_state;
 		// While water power is on, moving ini_time back shortens the wait by water_power_speed
 		// seconds per second. The age gets the same boost below, so the two stay in step.
-		while(Time.time-ini_time<time_to_change){
+		while(Time.time-ini_time<time_to_change && field_state==wait_state){
 			if(b_water_power){
 				ini_time -= water_power_speed*Time.deltaTime;
 			}
@@ -303,7 +305,7 @@ public class FieldController : MonoBehaviour, ITouchableObject {
 			}
 		}
 		// Only PLANT and GROWING move forward here. If the state changed while waiting, for
-		// example to LOST, nothing happens.
+		// example to LOST, the wait ends there and nothing happens.
 		if(field_state==FIELD_STATE.PLANT){
 			changeStateTo(FIELD_STATE.GROWING);
 			SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.tree_grow,0,false,0.3f);

@@ -26,6 +26,7 @@ public class LakeController : MonoBehaviour
 
         if (AppPlayerPrefs.getValue("b_lily_seeds", AppPlayerPrefs.PARAM_TYPE.INT) == "1")
         {
+             b_lily_seeds = true;
              // Saved growth seconds plus the seconds since the last session give total elapsed
              // time; with growing time 600, saved 200 and 100 away, the wait left is 300, clamped
              // to 0..600.
@@ -58,9 +59,11 @@ public class LakeController : MonoBehaviour
 
     public void StartFishing()
     {
-        // Stops any growth coroutine too, so a lily still growing while fishing starts is not
-        // marked ready by that coroutine.
+        // Stops the growth coroutine too; a lily still growing goes on growing from the time it
+        // has.
         StopAllCoroutines();
+        if (b_lily_seeds && !b_ready_lily_flower)
+            StartCoroutine(waitToReady(Mathf.Clamp(Params.FIELD_GROWING_TIME2 - lily_time, 0, Params.FIELD_GROWING_TIME2)));
         StartCoroutine(waitForFishing());
     }
 

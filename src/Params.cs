@@ -158,7 +158,7 @@ public static class Params
    
     /// <summary>
     /// Every call clears all three effects first, so at most one prayer holds. Ids other than 1 to
-    /// 3 only clear them.
+    /// 3 only clear them. The rain and meteor times are then worked out again.
     /// </summary>
     public static void pray(int id_pray)
     {
@@ -171,5 +171,9 @@ public static class Params
             aceleration_meteo = 2f;
         else if (id_pray == 3)
             pray_for_enemies = true;
+        METEO_TIME_MIN = 90f / aceleration_meteo;
+        METEO_TIME_MAX = 300f / aceleration_meteo;
+        RAIN_TIME_MIN = 90f / aceleration_rain;
+        RAIN_TIME_MAX = 300f / aceleration_rain;
     }
 }

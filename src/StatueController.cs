@@ -5,7 +5,8 @@ public class StatueController : MonoBehaviour
 	public GameObject flamme;
 	public Color[] prayers_colors = new Color[3];
 	/// <summary>
-	/// Stored as index (id minus 1); -1 means no prayer is active.
+	/// The 1-based id of the prayer in play, as PrayerGUI reads it; it is saved as the index (id
+	/// minus 1). -1 means no prayer is active.
 	/// </summary>
 	public int current_prayer = -1;
 

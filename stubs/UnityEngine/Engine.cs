@@ -357,6 +357,11 @@ namespace UnityEngine
             }
         }
 
+        internal static void StopRoutine(MonoBehaviour b, Coroutine c)
+        {
+            if (c != null && !c.m_Done && ReferenceEquals(c.m_Owner, b)) Finish(c);
+        }
+
         static void Finish(Coroutine c)
         {
             c.m_Done = true;

@@ -265,5 +265,8 @@ namespace UnityEngine
         }
 
         public void StopAllCoroutines() => Engine.StopRoutines(this);
+
+        // Stops one routine of this behaviour; a finished one or null does nothing.
+        public void StopCoroutine(Coroutine routine) => Engine.StopRoutine(this, routine);
     }
 }
