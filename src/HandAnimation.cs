@@ -8,6 +8,7 @@ public class HandAnimation : MonoBehaviour {
 	/// LeanTween's third argument is a duration, so a smaller value makes the hand swing faster.
 	/// </summary>
 	private float anim_speed = 0.003f;
+	private int id_tween;
 	
 	void Awake() {
 		ini_pos_x = GetComponent<RectTransform>().anchoredPosition.x;
@@ -19,7 +20,8 @@ public class HandAnimation : MonoBehaviour {
 	}
 	
 	void Start() {
-		LeanTween.moveX(GetComponent<RectTransform>(), ini_pos_x - 10, anim_speed).setLoopPingPong();
+		LeanTween.cancel(id_tween);
+		id_tween = LeanTween.moveX(GetComponent<RectTransform>(), ini_pos_x - 10, anim_speed).setLoopPingPong().id;
 	}
 	
 	void OnEnable() {
@@ -30,9 +32,10 @@ public class HandAnimation : MonoBehaviour {
 			}
 		}
 		
-		// Only the wish hand restarts its tween when re-enabled.
+		// Only the wish hand restarts its tween when re-enabled, in place of the one it had.
 		if(key=="Wish 1"){
-			LeanTween.moveX(GetComponent<RectTransform>(), ini_pos_x - 10, anim_speed).setLoopPingPong();
+			LeanTween.cancel(id_tween);
+			id_tween = LeanTween.moveX(GetComponent<RectTransform>(), ini_pos_x - 10, anim_speed).setLoopPingPong().id;
 		}
 	}
 	

@@ -338,9 +338,9 @@ public class MainGUI : Gui {
 	public void updateCharacterStatus() {
 		// Bars run from 0 to 100 units wide: 40 of 80 PV gives 50.
 		float bar_PV = 100f*MainActivity.getInstance().getNumObject("Arco_PV")/MainActivity.getInstance().actions_manager.character_movement.MAX_PV;
-		// MP capacity is altar level times PM_PER_ALTAR_LV; at altar level 0 the divisor is zero
-		// and the width becomes infinite or NaN.
-		float bar_PM = 100f*MainActivity.getInstance().getNumObject("Crystal")/(int.Parse(AppPlayerPrefs.getValue("build_4_level",AppPlayerPrefs.PARAM_TYPE.INT))*Params.PM_PER_ALTAR_LV);
+		// MP capacity is altar level times PM_PER_ALTAR_LV; at altar level 0 it holds no crystal,
+		// and the divisor is kept at 1 or more so the bar is empty.
+		float bar_PM = 100f*MainActivity.getInstance().getNumObject("Crystal")/Mathf.Max(1,int.Parse(AppPlayerPrefs.getValue("build_4_level",AppPlayerPrefs.PARAM_TYPE.INT))*Params.PM_PER_ALTAR_LV);
 		
 		PV_bar.GetComponent<RectTransform>().sizeDelta = new Vector2(bar_PV, 5);
 		PM_bar.GetComponent<RectTransform>().sizeDelta = new Vector2(bar_PM, 5);

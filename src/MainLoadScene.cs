@@ -265,7 +265,8 @@ public class MainLoadScene : MonoBehaviour
             options_canvas_group.blocksRaycasts = false;
             LeanTween.value(this.gameObject, setOptionsAlpha, 1, 0, 0.5f);
             LeanTween.value(this.gameObject, setMenuAlpha, 0, 1, 0.5f).setDelay(0.5f);
-            menu_canvas_group.interactable = true;
+            // setMenuAlpha turns interaction back on at the end of the fade-in.
+            menu_canvas_group.interactable = false;
             menu_canvas_group.blocksRaycasts = true;
         }
     }
@@ -280,7 +281,8 @@ public class MainLoadScene : MonoBehaviour
             credits_canvas_group.blocksRaycasts = false;
             LeanTween.value(this.gameObject, setCreditsAlpha, 1, 0, 0.5f);
             LeanTween.value(this.gameObject, setMenuAlpha, 0, 1, 0.5f).setDelay(0.5f);
-            menu_canvas_group.interactable = true;
+            // setMenuAlpha turns interaction back on at the end of the fade-in.
+            menu_canvas_group.interactable = false;
             menu_canvas_group.blocksRaycasts = true;
         }
     }

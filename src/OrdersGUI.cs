@@ -184,14 +184,15 @@ public class OrdersGUI : Gui
 		{
 			n_dishes = 3;
 		}
+		// No more dishes than the client's pool holds.
+		n_dishes = Mathf.Min(n_dishes, possible_keys.Count);
 
 		AppPlayerPrefs.recordValue("n_dishes", n_dishes.ToString(), AppPlayerPrefs.PARAM_TYPE.INT);
 
 		key_dishes.Clear();
 		for (int i = 0; i < n_dishes; i++)
 		{
-			// Each pick is removed from the pool, so the dishes in one order never repeat; the
-			// pool must hold at least n_dishes keys.
+			// Each pick is removed from the pool, so the dishes in one order never repeat.
 			string key_dish = possible_keys[Random.Range(0,possible_keys.Count)];
 			possible_keys.Remove(key_dish);
 			key_dishes.Add(key_dish);

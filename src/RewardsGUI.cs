@@ -209,8 +209,9 @@ public class RewardsGUI : Gui
 
             SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.alert, 0f, false);
             Analytics.GetInstance().SendScreen("Daily_reward 1");
-        }else if(num_days == 0)
+        }else if(num_days <= 0)
         {
+            // The same day, or a last visit dated later (a clock set back), shows nothing.
             hide();
         }
 

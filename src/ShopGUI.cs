@@ -303,6 +303,7 @@ public class ShopGUI : Gui {
                             seller_inventory_slots[j].transform.GetChild(2).GetChild(0).GetComponent<Text>().text = "1";
                             seller_inventory_slots[j].SetActive(true);
                             seller_inventory_slots[j].GetComponent<Button>().interactable = true;
+                            counter++;
                             break;
                         }
                     }
@@ -327,6 +328,7 @@ public class ShopGUI : Gui {
                             seller_inventory_slots[j].transform.GetChild(2).GetChild(0).GetComponent<Text>().text = "1";
                             seller_inventory_slots[j].SetActive(true);
                             seller_inventory_slots[j].GetComponent<Button>().interactable = true;
+                            counter++;
                             break;
                         }
                     }
@@ -346,8 +348,8 @@ public class ShopGUI : Gui {
 
 
 
-        // Four slots per row, 70 units tall; the extra row covers the remainder, e.g. 9 slots give
-        // 3 rows, 8 also give 3.
+        // Four slots per row, 70 units tall, books included; the extra row covers the remainder,
+        // e.g. 9 slots give 3 rows, 8 also give 3.
         Seller_slots_parent.GetComponent<RectTransform>().sizeDelta = new Vector2(321, (counter / 4 + 1)*70);
 
     }

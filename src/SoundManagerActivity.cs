@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Singleton that owns eight pooled effect channels and two music channels that cross-fade; every
@@ -76,6 +77,8 @@ public class SoundManagerActivity : Activity {
 	protected AudioSource channelMusic2;
 	protected bool fading_channel1 = false;
 	protected bool fading_channel2 = false;
+	// The music fades running, the ones a new track stops.
+	private List<Coroutine> music_fades = new List<Coroutine>();
 	public bool b_music_muted = false;
 	public bool b_sounds_muted = false;
 
@@ -300,11 +303,14 @@ public class SoundManagerActivity : Activity {
 
 		yield return new WaitForSeconds(delay);
 
-		// StopAllCoroutines also cancels pending delayed sounds and any other coroutine on this
-		// component, not just the fades, and leaves the fading flags as they were.
+		// Only the music fades stop, not the delayed sounds or the startup wait; the fading flags
+		// are left as they were.
 		if(fading_channel1 || fading_channel2){
-			StopAllCoroutines();
+			foreach(Coroutine fade in music_fades){
+				StopCoroutine(fade);
+			}
 		}
+		music_fades.Clear();
 
 		// The idle music channel fades in the new clip while the other fades out from its current
 		// volume, giving a cross-fade.
@@ -313,20 +319,20 @@ public class SoundManagerActivity : Activity {
 			channelMusic1.clip = audioClip;
 			channelMusic1.loop = loop;
 
-			StartCoroutine(fadeInSound(channelMusic1,volume));
+			music_fades.Add(StartCoroutine(fadeInSound(channelMusic1,volume)));
 
 			if(channelMusic2.isPlaying){
-				StartCoroutine(fadeOutSound(channelMusic2,channelMusic2.volume));
+				music_fades.Add(StartCoroutine(fadeOutSound(channelMusic2,channelMusic2.volume)));
 			}
 		}else{
 
 			channelMusic2.clip = audioClip;
 			channelMusic2.loop = loop;
 
-			StartCoroutine(fadeInSound(channelMusic2,volume));
+			music_fades.Add(StartCoroutine(fadeInSound(channelMusic2,volume)));
 
 			if(channelMusic1.isPlaying){
-				StartCoroutine(fadeOutSound(channelMusic1,channelMusic1.volume));
+				music_fades.Add(StartCoroutine(fadeOutSound(channelMusic1,channelMusic1.volume)));
 			}
 		}
 	}
@@ -391,7 +397,7 @@ public class SoundManagerActivity : Activity {
 		if (channelMusic1.isPlaying && channelMusic1.clip == audioClip){
 
 			if(fadeOut){
-				StartCoroutine(fadeOutSound(channelMusic1,channelMusic1.volume));
+				music_fades.Add(StartCoroutine(fadeOutSound(channelMusic1,channelMusic1.volume)));
 			}else{
 				channelMusic1.Stop();
 			}
@@ -399,7 +405,7 @@ public class SoundManagerActivity : Activity {
 		}else if (channelMusic2.isPlaying && channelMusic2.clip == audioClip){
 
 			if(fadeOut){
-				StartCoroutine(fadeOutSound(channelMusic2,channelMusic2.volume));
+				music_fades.Add(StartCoroutine(fadeOutSound(channelMusic2,channelMusic2.volume)));
 			}else{
 				channelMusic2.Stop();
 			}
@@ -498,7 +504,8 @@ public class SoundManagerActivity : Activity {
 
 		channel.Play();
 
-		while (channel.volume < endVolume){
+		// Muting the music ends the fade-in where it is, at volume 0.
+		while (channel.volume < endVolume && !b_music_muted){
 			channel.volume += Time.deltaTime;
 
 			if (channel.volume >= endVolume){

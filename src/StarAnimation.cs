@@ -6,6 +6,7 @@ using UnityEngine;
 public class StarAnimation : MonoBehaviour {
 
     Vector3 orig_scale;
+    int id_tween;
 
 	// Use this for initialization
 	void Awake () {
@@ -15,13 +16,13 @@ public class StarAnimation : MonoBehaviour {
     void OnEnable()
     {
         gameObject.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
-        LeanTween.scale(gameObject, new Vector3(0.6f, 0.6f, 0.6f), 0.5f).setEase(LeanTweenType.easeInOutQuad).setLoopPingPong(-1);
+        id_tween = LeanTween.scale(gameObject, new Vector3(0.6f, 0.6f, 0.6f), 0.5f).setEase(LeanTweenType.easeInOutQuad).setLoopPingPong(-1).id;
     }
 
     void OnDisable()
     {
-        // This cancels every LeanTween tween in the scene, not only this star's.
-        LeanTween.cancelAll();
+        // Cancels this star's pulse only; other tweens run on.
+        LeanTween.cancel(id_tween);
     }
 
 
