@@ -113,10 +113,7 @@ public class BuildingsGUI : Gui
             int num_builds = 8;
 
             // Each building hidden here reduces num_builds by one. Six checks follow the starting
-            // value of 8, so num_builds ends between 2 and 8. All six are shown first, so one
-            // hidden at an earlier opening comes back once its level is reached.
-            foreach (Image icon in new Image[] { mine_icon, barn_icon, oven_icon, garden_icon, capsule_icon, statue_icon })
-                icon.transform.parent.gameObject.SetActive(true);
+            // value of 8, so num_builds ends between 2 and 8.
             if (AppPlayerPrefs.getValue("Mine_enabled", AppPlayerPrefs.PARAM_TYPE.INT) == "1")
             {
                 mine_icon.transform.parent.gameObject.SetActive(false);

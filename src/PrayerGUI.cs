@@ -52,16 +52,11 @@ public class PrayerGUI : Gui
 			prayers_title[i-1].text = Language.Get("prayer"+i, "Arco_dialog");
 
 
-			// While a prayer runs, all other prayer entries are hidden; once it ends they are
-			// shown again.
+			// While a prayer runs, all other prayer entries are hidden.
 			if (statue_controller.current_prayer != -1 && statue_controller.current_prayer != i)
 			{
 			
 				prayers_icons[i-1].transform.parent.gameObject.SetActive(false);
-			}
-			else
-			{
-				prayers_icons[i-1].transform.parent.gameObject.SetActive(true);
 			}
 		}
         
