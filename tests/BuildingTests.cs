@@ -208,7 +208,8 @@ public class BuildingTests
 	public void ShortMaterialsHideOkAndOfferTheShopAndTheTopLevelOnlyOffersDestroyWhichFreesTheSlot()
 	{
 		Session s = Hammer("Wood", "5", "Stone", "60", "LEVEL", "30", "build_5_type", "Campfire", "build_5_positionX", "8",
-			"build_5_positionY", "-3", "build_5_positionZ", "-18", "build_5_level", "2");
+			"build_5_positionY", "-3", "build_5_positionZ", "-18", "build_5_level", "2",
+			"tree_5_type", "Pine1", "tree_5_positionX", "-10", "tree_5_positionY", "10", "tree_5_positionZ", "10", "tree_5_level", "1");
 		s.Do("tap " + B + "House");
 		string shortOf = s.Do("wait 6") + s.Do("screen");
 		Assert.Contains("/Canvas/ActionsGUI/message: Not enough materials.", shortOf);
@@ -236,6 +237,7 @@ public class BuildingTests
 		Assert.Null(Build("Campfire(Clone)"));
 		Assert.Equal("", Play.Value("build_5_type"));
 		Assert.Equal("", Play.Value("build_5_level"));
+		Assert.Equal("Pine1", Play.Value("tree_5_type"));               // a tree's keys with the same id stay
 		Assert.Equal(0, MainActivity.getInstance().builds_manager.num_Firecamp);
 		// The freed slot is the next build's.
 		Panel(s);

@@ -54,6 +54,13 @@ public class CombatTests
 		string screen = s.Do("screen");
 		Assert.Contains("/Canvas/MainGUI/wishes_Btn/wish_star: [Wish_star]", screen);
 		Assert.Contains("/Canvas/MainGUI/wishes_Btn/tuto_wish_hand", screen);
+		// Hiding the star (play goes on past the well's level-up) stops its own pulse, not the other tweens in play.
+		s.Do("click /Canvas/LevelUpGUI improveHability 5");
+		float faded = 0f;
+		LeanTween.value(Session.Find("/Canvas/MainGUI"), v => faded = v, 0f, 1f, 1f);
+		Session.Find("/Canvas/MainGUI/wishes_Btn/wish_star").SetActive(false);
+		s.Do("wait 1.5");
+		Assert.Equal(1f, faded);
 		// Nothing claims it: the chain stays on that wish, and a restart keeps the count.
 		string dir = Engine.SaveFolder;
 		s.Quit();
@@ -65,7 +72,7 @@ public class CombatTests
 	public void APrayerAtTheStatueTakesItsMaterialsLightsItsFlameAndEnds()
 	{
 		Session s = Play.Begin("first_init", "1", "LEVEL", "3", "EXP_POINTS", "230", "Statue_enabled", "1", "current_prayer", "-1",
-			"Bat_wings", "1", "Limucus", "1", "Arco_PV", "40");
+			"Bat_wings", "1", "Limucus", "1", "Water_lily", "1", "Alga", "1", "Arco_PV", "40");
 		StatueController statue = MainActivity.getInstance().Prayer_GUI.statue_controller;
 		s.Do("tap /Planet/Planet_null/Statue");
 		Assert.Contains("+ panel /Canvas/PrayerGUI", s.Do("wait 2"));
@@ -86,6 +93,12 @@ public class CombatTests
 		Assert.Equal("-1", Play.Value("current_prayer"));
 		Assert.False(statue.flamme.activeSelf);
 		Assert.False(Params.pray_for_enemies);
+		// The prayer for rain brings it twice as often.
+		s.Do("tap /Planet/Planet_null/Statue");
+		s.Do("wait 2");
+		s.Do("click /Canvas/PrayerGUI/Prayer1 prayerFor 1");
+		Assert.Equal("0", Play.Value("current_prayer"));
+		Assert.Equal(new[] { 45f, 150f }, new[] { Params.RAIN_TIME_MIN, Params.RAIN_TIME_MAX });
 	}
 
 	[Fact]
@@ -244,5 +257,12 @@ public class CombatTests
 		Assert.Equal(97, Play.Count("Arco_PV"));
 		Assert.Contains("- alert /Canvas/AlertsGUI/PoisonedAlert", s.Do("wait 22"));
 		Assert.Equal(100 - 5 * 3, Play.Count("Arco_PV"));
+		// Death cures the poison; a giant state beside it still ends on its time.
+		s.Do("key G");
+		st.setSpecialState(CharacterSpecialStates.SPECIAL_STATE.POISONED);
+		Arco().damageCharacter(10000, false);
+		Assert.Contains("- alert /Canvas/AlertsGUI/GiantAlert", s.Do("wait 22"));
+		Assert.Empty(st.special_states);
+		Assert.Equal(new Vector3(1f, 1f, 0.9f), Arco().transform.localScale);
 	}
 }

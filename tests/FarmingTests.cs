@@ -130,7 +130,10 @@ public class FarmingTests
 		s.Do("click /Canvas/ActionsGUI/ok_Btn doAction");
 		Assert.Equal(0, Play.Count("Straw"));
 		Assert.Equal("True", Play.Value("barn_straw"));
-		s = Away(s, 7200);
+		s = Away(s, 7190);
+		s.Do("wait 15");                                             // ready during play, and still ready after a restart
+		Assert.True(Session.Find(PN + "/Barn").GetComponent<BarnController>().alert.activeSelf);
+		s = Away(s, 10);
 		Assert.True(Session.Find(PN + "/Barn").GetComponent<BarnController>().alert.activeSelf);
 		s.Do("tap " + PN + "/Barn");
 		s.Do("wait 3");
@@ -166,7 +169,7 @@ public class FarmingTests
 	[Fact]
 	public void Job19_AFishIsCaughtWhenTheHookIsInTheZoneAndTheWaterLilyGrowsInTheLake()
 	{
-		Session s = Play.Begin("first_init", "1", "Fishing_Rod_level", "4", "Larva", "1", "Water_lily_seed", "1", "EXP_POINTS", "100");
+		Session s = Play.Begin("first_init", "1", "Fishing_Rod_level", "4", "Larva", "2", "Water_lily_seed", "2", "EXP_POINTS", "100");
 		s.Do("tap " + PN + "/Lake");
 		s.Do("wait 3");
 		Assert.Contains("/Canvas/ActionsGUI/message: " + Language.Get("start_fishing", "Actions"), s.Do("screen"));
@@ -174,7 +177,7 @@ public class FarmingTests
 		s.Do("wait 6");
 		Assert.Contains("panel /Canvas/FishingGUI", s.Do("screen"));
 		Assert.False(Session.Find(PN + "/Character/model").activeSelf);
-		Assert.Equal(0, Play.Count("Larva"));
+		Assert.Equal(1, Play.Count("Larva"));
 		// The player taps while the hook shows over the zone (the highlight is on).
 		FishingGUI fishing = Session.Find("/Canvas/FishingGUI").GetComponent<FishingGUI>();
 		for (int i = 0; i < 200 && !fishing.border.activeSelf; i++) s.Do("wait 0.02");
@@ -189,7 +192,7 @@ public class FarmingTests
 		s.Do("wait 3");
 		Assert.Contains("/Canvas/ActionsGUI/water_lily_btn/Text", s.Do("screen"));
 		s.Do("click /Canvas/ActionsGUI/water_lily_btn PlantWaterLily");
-		Assert.Equal(0, Play.Count("Water_lily_seed"));
+		Assert.Equal(1, Play.Count("Water_lily_seed"));
 		Assert.Equal("1", Play.Value("b_lily_seeds"));
 		s = Away(s, 300);
 		Assert.True(Session.Find(PN + "/Lake/water_lily").activeSelf);
@@ -197,6 +200,16 @@ public class FarmingTests
 		s.Do("wait 3");
 		Assert.Equal(1, Play.Count("Water_lily"));
 		Assert.Equal(1, Play.Count("Alga"));
+		// A lily planted before a fishing trip grows on while the player fishes.
+		s.Do("tap " + PN + "/Lake");
+		s.Do("wait 3");
+		s.Do("click /Canvas/ActionsGUI/water_lily_btn PlantWaterLily");
+		s.Do("tap " + PN + "/Lake");
+		s.Do("wait 3");
+		s.Do("click /Canvas/ActionsGUI/ok_Btn doAction");
+		Assert.Contains("panel /Canvas/FishingGUI", s.Do("wait 6") + s.Do("screen"));
+		s.Do("wait 300");                                            // 300 s from the planting
+		Assert.True(Session.Find(PN + "/Lake/water_lily").activeSelf);
 	}
 
 	// ---- error paths ----

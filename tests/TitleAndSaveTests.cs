@@ -25,6 +25,8 @@ public class TitleAndSaveTests
 	{
 		Session s = Play.Open(Play.Save());
 		string log = s.StartOutput + s.Do("wait 37");
+		// The mana bar is empty (not infinite) while the altar has no level yet.
+		Assert.Equal(0f, MainActivity.getInstance().main_GUI.PM_bar.GetComponent<RectTransform>().sizeDelta.x);
 		for (int i = 1; i <= 4; i++) Assert.Contains("IniText/Text: " + Language.Get("intro" + i, "General"), log);
 		Assert.Equal("1", Play.Value("First_ini"));
 		Assert.True(MainActivity.getInstance().b_events_locked);

@@ -49,8 +49,8 @@ public class TradeAndRewardTests
 	[Fact]
 	public void CampfireLitWithWoodHealsATorchLitThereBurnsAFieldAndWaterPutsTheFireOut()
 	{
-		Session s = Play.Begin(With(Fire, With(Well, "Wood", "10", "LEVEL", "1", "Arco_PV", "50", "Torch_level", "1",
-			"field_2_state", "2", "field_2_crop_type", "Wheat")));
+		Session s = Play.Begin(With(Fire, With(Well, "Wood", "10", "LEVEL", "1", "Arco_PV", "50", "Torch_level", "1", "Hoe_level", "1", "Wheat", "1", "EXP_POINTS", "100",
+			"field_2_state", "2", "field_2_crop_type", "Wheat", "field_2_age", "100")));
 		s.Do("tap " + Camp);
 		Assert.Contains("ActionsGUI/message: " + Text("campfire_light", "Actions"), s.Do("wait 2"));
 		s.Do(Ok);
@@ -82,6 +82,19 @@ public class TradeAndRewardTests
 		pv = PV();
 		s.Do("wait 6");
 		Assert.Equal(pv, PV());                                        // no more healing
+
+		// The burnt field, cleared and sown again, grows its new crop on the new crop's time only (120 s a phase).
+		Play.Hold(s, 3);
+		s.Do("tap " + PN + "/Builds/Field2");
+		s.Do("wait 20");
+		Assert.Equal("0", Play.Value("field_2_state"));
+		s.Do("tap " + PN + "/Builds/Field2");
+		s.Do("wait 4");
+		s.Do("click /Canvas/SeedsGUI/layout/Wheat selectSeed Wheat");
+		s.Do("wait 18");
+		Assert.Equal("1", Play.Value("field_2_state"));
+		s.Do("wait 70");                                               // past the burnt crop's own end
+		Assert.Equal("1", Play.Value("field_2_state"));
 	}
 
 	[Fact]
@@ -114,6 +127,10 @@ public class TradeAndRewardTests
 		string book = merchant == "Merchant1" ? "Desserts" : "Health", recipe = merchant == "Merchant1" ? "Cake" : "Health_potion";
 
 		s.Do("click /Canvas/ShopGUI/Dialog/BuyButton StartMerchantMode Buyer");
+		// The goods' height has a 70-unit row for every four slots shown, books included, and one more.
+		Transform goods = Session.Find("/Canvas/ShopGUI").GetComponent<ShopGUI>().Seller_slots_parent;
+		int shown = goods.Cast<Transform>().Count(t => t.gameObject.activeSelf);
+		Assert.Equal((shown / 4 + 1) * 70, goods.GetComponent<RectTransform>().sizeDelta.y);
 		string screen = s.Do("screen");
 		string good = Regex.Match(screen, @"/Goods/Slot\(Clone\)\[\d+\]/icon: \[(?!Health|Poisonous|Gulliver|Invisibility|Desserts|Dishes)(\w+)\]").Groups[1].Value;
 		string slot = Slot(screen, good);
@@ -206,6 +223,20 @@ public class TradeAndRewardTests
 		Assert.Contains(Text("Client2_no_order", "Arco_dialog"), s.Do("wait 25"));
 		Assert.Equal("0", Play.Value("order_enabled"));
 		Assert.Equal(0, Play.Count("n_acomplish_orders"));
+		s.Quit();
+
+		// After 15 orders an order asks three dishes, but no more than its client's known ones: two for client 2 here.
+		s = Play.Begin("first_init", "1", "Capsule_enabled", "1", "n_acomplish_orders", "15");
+		OrdersGUI orders = Session.Find("/Canvas/OrdersGUI").GetComponent<OrdersGUI>();
+		int client2 = 0;
+		for (int i = 0; i < 20; i++)
+		{
+			orders.newOrder();
+			Assert.Equal(orders.id_client == 2 ? 2 : 3, orders.n_dishes);
+			Assert.Equal(orders.n_dishes, orders.key_dishes.Distinct().Count());
+			if (orders.id_client == 2) client2++;
+		}
+		Assert.NotEqual(0, client2);
 	}
 
 	// ---- 27. In-app shop ----

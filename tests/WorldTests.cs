@@ -293,5 +293,18 @@ public class WorldTests
 		Engine.Run(1f);
 		Assert.False(sm.channelMusic1.isPlaying);
 		Assert.True(sm.IsPlayingMusic(SoundManagerActivity.music_enemies) && Music2().volume == 0.5f);
+
+		// A track asked for mid-fade stops only the fades: a delayed sound still comes; muting ends the fade-in.
+		sm.PlayMusic(SoundManagerActivity.music_ambient, 0, true, 0.5f);
+		Engine.Run(0.2f);
+		sm.PlaySound(SoundManagerActivity.bell, 0.5f);
+		sm.PlayMusic(SoundManagerActivity.music_crhistmas, 0, true, 0.5f);
+		Engine.Run(0.1f);
+		sm.MuteMusic(true);
+		Engine.Run(0.5f);
+		Assert.True(sm.IsPlayingSound(SoundManagerActivity.bell));
+		Engine.Run(1f);
+		Assert.True(sm.IsPlayingMusic(SoundManagerActivity.music_crhistmas));
+		Assert.Equal(0f, Music2().volume);
 	}
 }
