@@ -110,7 +110,7 @@ namespace UnityEngine
             if (m_States != null) Put(c, newName);
         }
 
-        public AnimationState this[string name] { get { List<AnimationState> all = States; return Find(name); } }
+        public AnimationState this[string name] { get { _ = States; return Find(name); } }
 
         public int GetClipCount() => States.Count;
 

@@ -114,10 +114,10 @@ namespace UnityEngine
             Quaternion wr = rotation;
             if (m_Parent != null) m_Parent.m_Children.Remove(this);
             else Engine.s_Roots.Remove(m_GameObject);
-            bool keepFlag = root.m_GameObject.m_DontDestroy;
+            bool rootDontDestroy = root.m_GameObject.m_DontDestroy;
             m_Parent = p;
             if (p != null) p.m_Children.Add(this);
-            else { Engine.s_Roots.Add(m_GameObject); m_GameObject.m_DontDestroy = keepFlag; }
+            else { Engine.s_Roots.Add(m_GameObject); m_GameObject.m_DontDestroy = rootDontDestroy; }
             MarkDirtyForce();
             if (worldPositionStays)
             {
