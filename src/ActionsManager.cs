@@ -33,11 +33,11 @@ public class ActionsManager : MonoBehaviour
         if (Input.GetMouseButtonUp(0) && (Time.time - ini_action_time) < 0.3f)
         {
             //Concurrent RayCast
-            var worldMapPosition = Camera.main.ScreenPointToRay(Input.mousePosition);
+            var ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
             // The ray reaches only as far as the camera-to-planet-centre distance, so hits past
             // the planet centre are never returned.
-            RaycastHit[] results = Physics.RaycastAll(worldMapPosition, (Vector3.Distance(Camera.main.transform.position, Planet.transform.position)));
+            RaycastHit[] results = Physics.RaycastAll(ray, (Vector3.Distance(Camera.main.transform.position, Planet.transform.position)));
 
             int n_collider = 0;
             // Every hit is compared against this start distance, so anything 1000 units or more
@@ -112,7 +112,7 @@ public class ActionsManager : MonoBehaviour
                     {
                         // Tool 7 aimed at a layer 13 object casts a spell in place instead of
                         // walking there.
-                        if ((MainActivity.getInstance().tool_selected == 7) && (clickedObject.layer == 13))
+                        if ((MainActivity.getInstance().tool_selected == (int)ToolsGUI.TOOLS.TOOL_STAFF) && (clickedObject.layer == 13))
                         {
                             //---Throw a spell
                             dest_point.transform.position = character_movement.transform.position;
@@ -120,7 +120,7 @@ public class ActionsManager : MonoBehaviour
                             dest_point.SetActive(false);
                             character_movement.stopCharacter();
                             //---
-                            character_movement.trhowSpell(clickedObject);
+                            character_movement.throwSpell(clickedObject);
                         }
                         else
                         {

@@ -10,7 +10,7 @@ public class AltarController : MonoBehaviour
         if (col.gameObject.name == "Character" && MainActivity.getInstance().actions_manager.selected_GO == this.gameObject)
         {
             // Tool 4 opens the upgrade panel; any other tool shows an explanation message.
-            if (MainActivity.getInstance().tool_selected == 4)
+            if (MainActivity.getInstance().tool_selected == (int)ToolsGUI.TOOLS.TOOL_HAMMER)
             {
                 MainActivity.getInstance().showActionGUI(ActionsGUI.ACTION_TYPE.UPDATE);
             }

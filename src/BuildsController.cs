@@ -155,11 +155,11 @@ public class BuildController : MonoBehaviour
     public void Destroy()
     {
         builds_manager.removeBuild(this);
-        GameObject new_gocollect = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("destroyBuild"));
-        new_gocollect.transform.SetParent(transform);
-        new_gocollect.transform.localPosition = new Vector3(0.0f, 0.3f, 0.0f);
-        new_gocollect.transform.localEulerAngles = new Vector3(0.0f, 0.0f, 0.0f);
-        new_gocollect.transform.SetParent(builds_manager.transform);
+        GameObject new_destroy_effect = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("destroyBuild"));
+        new_destroy_effect.transform.SetParent(transform);
+        new_destroy_effect.transform.localPosition = new Vector3(0.0f, 0.3f, 0.0f);
+        new_destroy_effect.transform.localEulerAngles = new Vector3(0.0f, 0.0f, 0.0f);
+        new_destroy_effect.transform.SetParent(builds_manager.transform);
         SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.rock_drop, 0.0f, false, 0.2f);
         Destroy(gameObject);
     }

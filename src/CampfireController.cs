@@ -42,9 +42,9 @@ public class CampfireController : MonoBehaviour
 	void OnTriggerEnter(Collider col){
 		if(col.gameObject.name=="Character" && MainActivity.getInstance().actions_manager.selected_GO==this.gameObject){
 			// Tool 4 offers an upgrade even when lit; tool 6 blocks lighting the fire.
-			if(MainActivity.getInstance().tool_selected==4){
+			if(MainActivity.getInstance().tool_selected==(int)ToolsGUI.TOOLS.TOOL_HAMMER){
 				MainActivity.getInstance().showActionGUI(ActionsGUI.ACTION_TYPE.UPDATE);
-			}else if(!b_is_fire && MainActivity.getInstance().tool_selected!=6){ 
+			}else if(!b_is_fire && MainActivity.getInstance().tool_selected!=(int)ToolsGUI.TOOLS.TOOL_SWORD){ 
 				MainActivity.getInstance().showActionGUI(ActionsGUI.ACTION_TYPE.TURN_ON_FIRECAMP);
 			}
 		}

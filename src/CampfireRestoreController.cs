@@ -41,7 +41,7 @@ public class CampfireRestoreController : MonoBehaviour
 	/// Heals 5 * level squared every 3 seconds until the fire goes out; level 2 gives 20 per tick.
 	/// </summary>
 	IEnumerator cureCharacter(Character character){
-		WishActivity.getInstance().updateCondition(1,1,1);
+		WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus,1,1);
 		while(this.campfire_controller.b_is_fire){
 			character.cureCharacter(5*level*level);
 			yield return new WaitForSeconds(3.0f);

@@ -51,7 +51,7 @@ public class CapsuleController : MonoBehaviour
 
 	public void SendOrder(){
 		// Takes one of each ordered dish from the inventory.
-		for (int i = 0; (i < orders_GUI.n_dishes); i=(i+1)) {
+		for (int i = 0; i < orders_GUI.n_dishes; i++) {
 			MainActivity.getInstance().removeNumObject(orders_GUI.key_dishes[i],1,true);
 		}
 		if(!capsule_animation.b_fire){

@@ -201,10 +201,9 @@ public class Character : MonoBehaviour {
 			b_movement=false;
 			anim.CrossFade("Idle");
 			speed=0;
-			Vector3 normalized_vector=transform.position.normalized;
 			// The destination marker is snapped under the character's feet, so a later Update does
 			// not walk back toward a stale point.
-			dest_point.transform.position=normalized_vector*Params.PLANET_RADIUS*transform.parent.localScale.x;
+			dest_point.transform.position=transform.position.normalized*Params.PLANET_RADIUS*transform.parent.localScale.x;
 			dest_point.gameObject.SetActive(false);
 			dest_point2.gameObject.SetActive(false);
 		}
@@ -230,9 +229,7 @@ public class Character : MonoBehaviour {
 	/// </summary>
 	void lookToTarget(GameObject _target){
 		dummy_GO.LookAt(_target.transform.position);
-		Vector3 normalized_vector=dummy_GO.position.normalized;
-		dummy_GO.position=normalized_vector*(Params.PLANET_RADIUS+5)*transform.parent.localScale.x;
-		float current_z=character_GO.transform.localEulerAngles.z;
+		dummy_GO.position=dummy_GO.position.normalized*(Params.PLANET_RADIUS+5)*transform.parent.localScale.x;
 		character_GO.transform.LookAt(dummy_GO.GetChild(0).position,character_GO.forward);
 		character_GO.transform.localEulerAngles=new Vector3(0,0,character_GO.transform.localEulerAngles.z);
 	}
@@ -241,7 +238,7 @@ public class Character : MonoBehaviour {
 	/// A spell needs the target within 5 units and enough crystals for the selected spell.
 	/// Otherwise a warning is shown and nothing is cast.
 	/// </summary>
-	public void trhowSpell(GameObject spell_target){
+	public void throwSpell(GameObject spell_target){
 		if(Vector3.Distance(transform.position,spell_target.transform.position)<5.0f){
 			if(MainActivity.getInstance().getNumObject("Crystal")>=spells_cost[MainActivity.getInstance().spell_selected-1]){
 				lookToTarget(spell_target);
@@ -488,7 +485,7 @@ public class Character : MonoBehaviour {
                     fx.transform.localPosition = new Vector3(0, 0.72f, 0);
                     fx.transform.localEulerAngles = new Vector3(0, 0, 0);
 					spell_target.GetComponent<EnemyController>().damageEnemy(getMagicDamage());
-					WishActivity.getInstance().updateCondition(1,9,1);
+					WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus,9,1);
 				}else if(MainActivity.getInstance().spell_selected==(int)MainActivity.SPELLS.SPELL_FIRE){
 					GameObject fx=Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("BurnFlame"));
 					fx.transform.SetParent(spell_target.transform);
@@ -497,13 +494,13 @@ public class Character : MonoBehaviour {
 					// Integer division happens before the multiply. With a magic damage of 85 and
 					// FIRE_DAMAGE 3, the result is 10*3 = 30.
 					spell_target.GetComponent<EnemyController>().damageEnemy((getMagicDamage()/8)*spell_target.GetComponent<EnemyController>().FIRE_DAMAGE);
-					WishActivity.getInstance().updateCondition(1,18,1);
+					WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus,18,1);
 				}else if(MainActivity.getInstance().spell_selected==(int)MainActivity.SPELLS.SPELL_FROG){
 					spell_target.GetComponent<EnemyController>().toFrog();
-					WishActivity.getInstance().updateCondition(3,15,1);
+					WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter,15,1);
 				}else if(MainActivity.getInstance().spell_selected==(int)MainActivity.SPELLS.SPELL_ICE){
 					spell_target.GetComponent<EnemyController>().toIce(ICE_SPELL_TIME);
-					WishActivity.getInstance().updateCondition(3,19,1);
+					WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter,19,1);
 				}
 			}
 			// Cost is read from the current spell_selected. If the selection changed mid-cast, the
@@ -529,8 +526,7 @@ public class Character : MonoBehaviour {
             if (MainActivity.getInstance().actions_manager.selected_GO != null)
             {
                 new_water.transform.position = MainActivity.getInstance().actions_manager.selected_GO.transform.position;
-                Vector3 normalized_vector=new_water.transform.position.normalized;
-                new_water.transform.up=normalized_vector;
+                new_water.transform.up=new_water.transform.position.normalized;
             }
             yield return new WaitForSeconds(anim["UseBucket"].length * 3 / 4);
             anim.CrossFade("Idle");
@@ -586,7 +582,7 @@ public class Character : MonoBehaviour {
 	IEnumerator cropObject(GameObject crop_object){
 		b_crop_enable=true;
 		float ini_time=Time.time;
-		// Hoe level divides the work time. With CROP_ACTION_TIME 6 and level 2, that is 3 s. Level
+		// Hoe level divides the work time. With CROP_ACTION_TIME 15 and level 3, that is 5 s. Level
 		// 0 would divide by zero.
 		float action_time=Params.CROP_ACTION_TIME/int.Parse(AppPlayerPrefs.getValue("Hoe_level",AppPlayerPrefs.PARAM_TYPE.INT));
 		MainActivity.getInstance().main_GUI.LockCharacter(action_time);
@@ -614,10 +610,10 @@ public class Character : MonoBehaviour {
 		// checkEmptyFields is read after this field is set to PLANT. A result of 0 means every
 		// field is now planted, and 1 means one field is left.
 		if(MainActivity.getInstance().checkEmptyFields()==0){
-			WishActivity.getInstance().updateCondition(1,26,1);
+			WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus,26,1);
 		}
 		if(MainActivity.getInstance().checkEmptyFields()==1){
-			WishActivity.getInstance().updateCondition(1,6,1);
+			WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus,6,1);
 		}
 		// One unit of the chosen crop is spent as seed.
 		MainActivity.getInstance().removeNumObject(crop_object.GetComponent<FieldController>().crop_type,1);
@@ -813,11 +809,11 @@ public class Character : MonoBehaviour {
 
 	public void plantTree(int id_tree){
 		if(!b_planting_tree && !existEnemy()){
-			StartCoroutine (waitPlanTree(id_tree));
+			StartCoroutine (waitPlantTree(id_tree));
 		}
 	}
 
-	IEnumerator waitPlanTree(int id_tree){
+	IEnumerator waitPlantTree(int id_tree){
 		b_planting_tree=true;
 		UnSelectCharacter();
 		anim.Stop();
@@ -875,7 +871,7 @@ public class Character : MonoBehaviour {
         }
         GameObject new_tree = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName(tree_name));
         // Ids below 10 are trees and go under trees_parent. Flower ids are kept at 10 or above.
-        if (id_tree < 10)
+        if (id_tree < (int)SeedsTreeGUI.FLOWERS.DAISY)
         {
             new_tree.transform.SetParent(trees_parent);
         }
@@ -886,8 +882,7 @@ public class Character : MonoBehaviour {
         // New plants and builds are placed at the plant_tree marker and oriented along the
         // planet's radius.
         new_tree.transform.position = plant_tree.transform.position;
-		Vector3 normalized_vector=new_tree.transform.position.normalized;
-		new_tree.transform.up=normalized_vector;
+		new_tree.transform.up=new_tree.transform.position.normalized;
 		Params.increaseExp(Params.PLANT_TREE_ACTION);
 		b_planting_tree = false;
 		SelectCharacter();
@@ -973,8 +968,7 @@ public class Character : MonoBehaviour {
 		GameObject new_build = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName(build_name));
 		new_build.transform.SetParent (builds_parent);
 		new_build.transform.position=plant_tree.transform.position;
-		Vector3 normalized_vector=new_build.transform.position.normalized;
-		new_build.transform.up=normalized_vector;
+		new_build.transform.up=new_build.transform.position.normalized;
 		Params.increaseExp(Params.BUILDING_ACTION_EXP);
 		b_build = false;
 		SelectCharacter();

@@ -21,13 +21,13 @@ public class CharacterSoundEvents : MonoBehaviour
     /// </summary>
     public void playSoundTool()
     {
-        if (MainActivity.getInstance().tool_selected == 2) //hacha
+        if (MainActivity.getInstance().tool_selected == (int)ToolsGUI.TOOLS.TOOL_AXE) //hacha
         {
             SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.cut_tree, 0, false, 0.05f);
         }
         // This starts a new if chain, so tool 2 is tested separately and never falls into the
         // chain below.
-        if (MainActivity.getInstance().tool_selected == 3) //hoe
+        if (MainActivity.getInstance().tool_selected == (int)ToolsGUI.TOOLS.TOOL_HOE) //hoe
         {
             // Random.Range with ints excludes the upper bound, so this is a 50/50 choice between
             // the two clips.
@@ -40,7 +40,7 @@ public class CharacterSoundEvents : MonoBehaviour
                 SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.hoe2, 0, false, 0.1f);
             }
         }
-        else if (MainActivity.getInstance().tool_selected == 4) // martillo
+        else if (MainActivity.getInstance().tool_selected == (int)ToolsGUI.TOOLS.TOOL_HAMMER) // martillo
         {
             // Same hammer swing sounds different depending on whether the character is breaking a
             // rock or building.
@@ -53,19 +53,19 @@ public class CharacterSoundEvents : MonoBehaviour
                 SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.build, 0, false, 0.1f);
             }
         }
-        else if (MainActivity.getInstance().tool_selected == 9) // watering
+        else if (MainActivity.getInstance().tool_selected == (int)ToolsGUI.TOOLS.TOOL_BUCKET) // watering
         {
             SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.throw_water, 0, false, 0.2f);
         }
-        else if (MainActivity.getInstance().tool_selected == 7) // magic
+        else if (MainActivity.getInstance().tool_selected == (int)ToolsGUI.TOOLS.TOOL_STAFF) // magic
         {
             SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.magic_throw, 0, false, 0.3f);
         }
-        else if (MainActivity.getInstance().tool_selected == 5) // torch
+        else if (MainActivity.getInstance().tool_selected == (int)ToolsGUI.TOOLS.TOOL_TORCH) // torch
         {
             SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.torch, 0, false, 0.05f);
         }
-        else if (MainActivity.getInstance().tool_selected == 6) // sword
+        else if (MainActivity.getInstance().tool_selected == (int)ToolsGUI.TOOLS.TOOL_SWORD) // sword
         {
             if(Random.Range(0,2) == 0)
             {
@@ -81,12 +81,12 @@ public class CharacterSoundEvents : MonoBehaviour
     public void playSoundStep1()
     {
         // Yields only 0 or 1, so the else-if always matches when the first test fails.
-        int aux = Random.Range(0,2);
-        if (aux == 0)
+        int variant = Random.Range(0,2);
+        if (variant == 0)
         {
             SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.step1, 0, false, 0.02f);
         }
-        else if(aux == 1)
+        else if(variant == 1)
         {
             SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.step3, 0, false, 0.02f);
         }
@@ -96,12 +96,12 @@ public class CharacterSoundEvents : MonoBehaviour
     /// </summary>
     public void playSoundStep2()
     {
-        int aux = Random.Range(0,2);
-        if (aux == 0)
+        int variant = Random.Range(0,2);
+        if (variant == 0)
         {
             SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.step2, 0, false, 0.02f);
         }
-        else if(aux == 1)
+        else if(variant == 1)
         {
             SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.step4, 0, false, 0.02f);
         }

@@ -79,7 +79,7 @@ public class CharacterSpecialStates : MonoBehaviour
             switch (special_state)
             {
                 case SPECIAL_STATE.POISONED:
-                    poisoned_coroutine = StartCoroutine(PoisonedSate());
+                    poisoned_coroutine = StartCoroutine(PoisonedState());
                     break;
                 case SPECIAL_STATE.GIANT:
                     StartCoroutine(GiantState());
@@ -106,7 +106,7 @@ public class CharacterSpecialStates : MonoBehaviour
         poison_cloud.SetActive(false);
     }
     
-    IEnumerator PoisonedSate()
+    IEnumerator PoisonedState()
     {
         special_states.Add(SPECIAL_STATE.POISONED);
         poison_cloud.SetActive(true);

@@ -27,9 +27,9 @@ public class CloudGenerator : MonoBehaviour
     {
         // Offsets are uniform within plus or minus dist on x and z and plus or minus hightRandom
         // on y.
-        GameObject aux = (GameObject)Instantiate(cloud, transform.position + new Vector3(UnityEngine.Random.Range(-dist, dist), UnityEngine.Random.Range(-hightRandom, hightRandom), UnityEngine.Random.Range(-dist, dist)), transform.rotation);
-        aux.transform.parent = this.transform;
-        clouds.Add(aux);
+        GameObject new_cloud = Instantiate(cloud, transform.position + new Vector3(UnityEngine.Random.Range(-dist, dist), UnityEngine.Random.Range(-hightRandom, hightRandom), UnityEngine.Random.Range(-dist, dist)), transform.rotation);
+        new_cloud.transform.parent = this.transform;
+        clouds.Add(new_cloud);
     }
 
     private void Start()

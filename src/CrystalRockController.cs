@@ -8,7 +8,7 @@ public class CrystalRockController : MonoBehaviour
         Debug.Log("Crystal break");
         // Spawns a loose crystal rock at the given point and lets physics drop it before it goes
         // kinematic again.
-        GameObject new_rock = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("crystal_rock"));
+        GameObject new_rock = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("crystal_rock"));
         new_rock.transform.position = set_position;
         new_rock.GetComponent<Rigidbody>().isKinematic = false;
         new_rock.GetComponent<enableKinematic>().ActiveKinematics();

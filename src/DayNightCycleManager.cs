@@ -99,7 +99,7 @@ public class DayNightCycleManager : MonoBehaviour
 
     IEnumerator changeToNight()
     {
-        WishActivity.getInstance().updateCondition(1, 2, 1);
+        WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus, 2, 1);
         SoundManagerActivity.getInstance().StopSound(SoundManagerActivity.day_ambient, true);
         float ini_time = Time.time;
         while(Time.time - ini_time < 2f)
@@ -124,7 +124,7 @@ public class DayNightCycleManager : MonoBehaviour
 
     IEnumerator changeToDay()
     {
-        WishActivity.getInstance().updateCondition(1, 13, 1);
+        WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus, 13, 1);
         SoundManagerActivity.getInstance().StopSound(SoundManagerActivity.night_ambient, true);
         float ini_time = Time.time;
         while (Time.time - ini_time < 2f)

@@ -116,11 +116,11 @@ public class EnemiesManager : MonoBehaviour
     }
     void SpawnRandomEnemy(EnemyController.ENEMY_TYPE enemy_type,int level)
     {
-        GameObject enemy_aux = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName(enemy_type.ToString()));
-        enemy_aux.transform.SetParent(this.transform);
-        enemy_aux.GetComponent<EnemyController>().setRandomPosition();
-        enemy_aux.GetComponent<EnemyController>().setLevel(level);
-        enemies_controllers.Add(enemy_aux.GetComponent<EnemyController>());
+        GameObject new_enemy = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName(enemy_type.ToString()));
+        new_enemy.transform.SetParent(this.transform);
+        new_enemy.GetComponent<EnemyController>().setRandomPosition();
+        new_enemy.GetComponent<EnemyController>().setLevel(level);
+        enemies_controllers.Add(new_enemy.GetComponent<EnemyController>());
     }
 
     /// <summary>
@@ -133,13 +133,13 @@ public class EnemiesManager : MonoBehaviour
 
         if(enemy_controller.enemy_type == EnemyController.ENEMY_TYPE.LYME)
         {
-            WishActivity.getInstance().updateCondition(3, 0, 1);
+            WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 0, 1);
         }else if(enemy_controller.enemy_type == EnemyController.ENEMY_TYPE.BAT)
         {
-            WishActivity.getInstance().updateCondition(3, 2, 1);
+            WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 2, 1);
         }else if (enemy_controller.enemy_type == EnemyController.ENEMY_TYPE.BUG)
         {
-            WishActivity.getInstance().updateCondition(3, 5, 1);
+            WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 5, 1);
         }
 
         // Last enemy gone: the wave ends, events unlock and the saved flag is cleared.
@@ -150,27 +150,27 @@ public class EnemiesManager : MonoBehaviour
             AppPlayerPrefs.recordValue("Enemies_enabled","0",AppPlayerPrefs.PARAM_TYPE.INT);
             if (MainActivity.getInstance().actions_manager.character_movement.current_PV < 15)
             {
-                WishActivity.getInstance().updateCondition(3, 9, 1);
+                WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 9, 1);
             }
             if (MainActivity.getInstance().actions_manager.character_movement.current_PV == MainActivity.getInstance().actions_manager.character_movement.MAX_PV)
             {
-                WishActivity.getInstance().updateCondition(3, 16, 1);
+                WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 16, 1);
             }
             
         }
-        WishActivity.getInstance().updateCondition(3, 1, 1);
-        WishActivity.getInstance().updateCondition(3, 4, 1);
-        WishActivity.getInstance().updateCondition(3, 11, 1);
-        WishActivity.getInstance().updateCondition(3, 17, 1);
+        WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 1, 1);
+        WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 4, 1);
+        WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 11, 1);
+        WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 17, 1);
 
         if (enemy_controller.enemy_type == EnemyController.ENEMY_TYPE.LOOTER_TROLL)
         {
-            WishActivity.getInstance().updateCondition(3, 14, 1);
+            WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 14, 1);
 
         }
         else if (enemy_controller.enemy_type == EnemyController.ENEMY_TYPE.VENOM_SPIDER)
         {
-            WishActivity.getInstance().updateCondition(3, 20, 1);
+            WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 20, 1);
 
         }
 

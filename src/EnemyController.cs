@@ -206,15 +206,15 @@ public class EnemyController : MonoBehaviour {
             damageEnemy(FIRE_DAMAGE);
 
             if(enemy_type == ENEMY_TYPE.POISON_FLOWER || enemy_type == ENEMY_TYPE.CARNIVOROUS_PLANT) {
-                WishActivity.getInstance().updateCondition(3, 7, 1);
-                WishActivity.getInstance().updateCondition(3, 12, 1);
+                WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 7, 1);
+                WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 12, 1);
             }
         }
 
         if(enemy_type == ENEMY_TYPE.FIRE_DEMON && col.gameObject.layer == 4) {
             // Three such hits bring a full-health fire demon to zero.
             damageEnemy((int)Mathf.Ceil(PV/3f));
-            WishActivity.getInstance().updateCondition(3, 18, 1);
+            WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Encounter, 18, 1);
         }
 
     }

@@ -211,19 +211,19 @@ public class FieldController : MonoBehaviour, ITouchableObject {
 		else if(field_state==FIELD_STATE.COLLECT){
 			for (int i = 0; i<crop_null.Length;i++){
 				if((field_level<=2 && (i+1)%2==0) || field_level>=3){
-					float crop_eule_angle = Random.Range(0,360);
+					float crop_euler_angle = Random.Range(0,360);
 					if(crop_null[i].transform.childCount>0){
 						// The GROWING model's rotation is copied onto the ripe model, so the crop
 						// keeps its facing when it is swapped. It goes at once, so that an infected
 						// crop's LOST below replaces the ripe model and not this one again.
-						crop_eule_angle = crop_null[i].transform.GetChild(0).transform.GetChild(0).localEulerAngles.y;
+						crop_euler_angle = crop_null[i].transform.GetChild(0).transform.GetChild(0).localEulerAngles.y;
 						DestroyImmediate(crop_null[i].transform.GetChild(0).gameObject);
 					}
 					GameObject crop_g_object = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName(crop_type));
 					crop_g_object.transform.SetParent(crop_null[i].transform);
 					crop_g_object.transform.localPosition = new Vector3(0,0,0);
 					crop_g_object.transform.localRotation = Quaternion.identity;
-					crop_g_object.transform.GetChild(1).transform.localEulerAngles = new Vector3(0,crop_eule_angle,0);
+					crop_g_object.transform.GetChild(1).transform.localEulerAngles = new Vector3(0,crop_euler_angle,0);
 					float final_scale_crop = crop_g_object.transform.localScale.x;
 					crop_g_object.transform.localScale=new Vector3(0.5f,0.5f,0.5f);
 					LeanTween.scale(crop_g_object, new Vector3(final_scale_crop,final_scale_crop,final_scale_crop), Random.Range(5,10)/10f).setEase(LeanTweenType.easeOutElastic);
@@ -244,16 +244,16 @@ public class FieldController : MonoBehaviour, ITouchableObject {
 			for (int i = 0; i<crop_null.Length;i++){
 				
 				if((field_level<=2 && (i+1)%2==0) || field_level>=3){
-					float crop_eule_angle = Random.Range(0,360);
+					float crop_euler_angle = Random.Range(0,360);
 					if(crop_null[i].transform.childCount>0){
-						crop_eule_angle = crop_null[i].transform.GetChild(0).transform.GetChild(0).localEulerAngles.y;
+						crop_euler_angle = crop_null[i].transform.GetChild(0).transform.GetChild(0).localEulerAngles.y;
 						Destroy(crop_null[i].transform.GetChild(0).gameObject);
 					}
 					GameObject crop_g_object = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName(crop_type));
 					crop_g_object.transform.SetParent(crop_null[i].transform);
 					crop_g_object.transform.localPosition = new Vector3(0,0,0);
 					crop_g_object.transform.localRotation = Quaternion.identity;
-					crop_g_object.transform.GetChild(1).transform.localEulerAngles = new Vector3(0,crop_eule_angle,0);
+					crop_g_object.transform.GetChild(1).transform.localEulerAngles = new Vector3(0,crop_euler_angle,0);
 					float final_scale_crop = crop_g_object.transform.localScale.x;
 					crop_g_object.transform.localScale=new Vector3(0.5f,0.5f,0.5f);
 					LeanTween.scale(crop_g_object, new Vector3(final_scale_crop,final_scale_crop,final_scale_crop), Random.Range(5,10)/10f).setEase(LeanTweenType.easeOutElastic);
@@ -342,7 +342,7 @@ public class FieldController : MonoBehaviour, ITouchableObject {
 	}
 
 	void OnTriggerEnter(Collider col){
-		if(col.gameObject.name=="Character" && MainActivity.getInstance().actions_manager.selected_GO == gameObject && MainActivity.getInstance().tool_selected == 4){
+		if(col.gameObject.name=="Character" && MainActivity.getInstance().actions_manager.selected_GO == gameObject && MainActivity.getInstance().tool_selected == (int)ToolsGUI.TOOLS.TOOL_HAMMER){
 			MainActivity.getInstance().showActionGUI(ActionsGUI.ACTION_TYPE.UPDATE);
 		}
 		if(col.gameObject.layer==11){

@@ -10,9 +10,9 @@ public class HouseController : MonoBehaviour {
 	void OnTriggerEnter(Collider col){
 		// Tool 9 ignores the house. Tool 4 opens the upgrade action, and any other tool opens
 		// crafting and clears the selection, so it does not trigger again.
-		if(col.gameObject.name=="Character" && MainActivity.getInstance().actions_manager.selected_GO == gameObject && MainActivity.getInstance().tool_selected != 9){
+		if(col.gameObject.name=="Character" && MainActivity.getInstance().actions_manager.selected_GO == gameObject && MainActivity.getInstance().tool_selected != (int)ToolsGUI.TOOLS.TOOL_BUCKET){
 			col.gameObject.GetComponent<Character>().stopCharacter();
-			if(MainActivity.getInstance().tool_selected == 4){
+			if(MainActivity.getInstance().tool_selected == (int)ToolsGUI.TOOLS.TOOL_HAMMER){
 				MainActivity.getInstance().showActionGUI(ActionsGUI.ACTION_TYPE.UPDATE);
 			}else{
 				MainActivity.getInstance().Craft_GUI.show();

@@ -51,8 +51,8 @@ public class MainActivity : Activity {
     private RecipeNotifyController recipy_notify_controller;
     public int last_ini_seconds;
 
-    public int tool_selected = 1;
-    public int spell_selected = 1;
+    public int tool_selected = (int)ToolsGUI.TOOLS.TOOL_SHOVEL;
+    public int spell_selected = (int)SPELLS.SPELL_ELECTRO;
 
     public bool b_christmas;
 
@@ -420,8 +420,8 @@ public class MainActivity : Activity {
         if(key == "Crystal") {
             //comprueba capacidad Altar
             int current_crys = getNumObject("Crystal");
-            // Crystal is capped by altar level: with level 2 and PM_PER_ALTAR_LV 50, the cap is
-            // 100, so 90 + 20 is trimmed to +10.
+            // Crystal is capped by altar level: with level 2 and PM_PER_ALTAR_LV 150, the cap is
+            // 300, so 290 + 20 is trimmed to +10.
             if (current_crys + num > int.Parse(AppPlayerPrefs.getValue("build_4_level", AppPlayerPrefs.PARAM_TYPE.INT))* Params.PM_PER_ALTAR_LV) {
                 num = (int.Parse(AppPlayerPrefs.getValue("build_4_level", AppPlayerPrefs.PARAM_TYPE.INT))*Params.PM_PER_ALTAR_LV) - current_crys;
             }

@@ -20,7 +20,7 @@ public interface Observable  {
      *   
      *   @param Observer observer   Observer that is detaching from this Observable.
      */
-	void dettach(Observer observer );
+	void detach(Observer observer );
 	
 	/**
      *   Notify to all observers attached to this Observable that a change had occurred.

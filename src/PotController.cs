@@ -138,7 +138,7 @@ public class PotController : MonoBehaviour
 				CombatGUI = GameObject.Find ("/Canvas/CombatGUI");
 			}
 						
-			pot_status = Instantiate (TemplatesActivity.getInstance ().getTemplateGObyName ("TimeStatus")) as GameObject;
+			pot_status = Instantiate (TemplatesActivity.getInstance ().getTemplateGObyName ("TimeStatus"));
 			pot_status.transform.SetParent (CombatGUI.transform);
 			pot_status.GetComponent<TimeStatusController> ().parent_GO = border.gameObject;
 			pot_status.GetComponent<TimeStatusController> ().offset = new Vector3 (0, 20, 0);
@@ -185,7 +185,7 @@ public class PotController : MonoBehaviour
 				border.color = end;
 		icon.sprite = MainActivity.getInstance().main_GUI.getIcon(key);
 
-		flower = Instantiate (TemplatesActivity.getInstance ().getTemplateGObyName (key)) as GameObject;
+		flower = Instantiate (TemplatesActivity.getInstance ().getTemplateGObyName (key));
 		flower.transform.SetParent (flower_point);
 		flower.transform.localPosition = Vector3.zero;
 		flower.transform.localEulerAngles = Vector3.zero;
@@ -206,7 +206,7 @@ public class PotController : MonoBehaviour
 		// Ignored while a boost is already running or the flower is ready, so boosts never stack.
 		if(!b_water_power && !b_ready)
 		{
-			GameObject effect = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Special_effect")) as GameObject;
+			GameObject effect = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Special_effect"));
 			effect.transform.SetParent(transform);
 			effect.transform.localPosition = new Vector3(0,1,0);
 			

@@ -43,18 +43,18 @@ public class ResourcesManager : MonoBehaviour
 	public void UpdateWoodResources()
 	{
 		// Piles appear at 50, 100 and 150 units; e.g. 120 wood shows the first two.
-		int num = int.Parse(AppPlayerPrefs.getValue("Wood", AppPlayerPrefs.PARAM_TYPE.INT));
-		if(num >= 50)
+		int wood = int.Parse(AppPlayerPrefs.getValue("Wood", AppPlayerPrefs.PARAM_TYPE.INT));
+		if(wood >= 50)
 			wood_resources[0].SetActive(true);
 		else
 			wood_resources[0].SetActive(false);
 
-		if(num >= 100)
+		if(wood >= 100)
 			wood_resources[1].SetActive(true);
 		else
 			wood_resources[1].SetActive(false);
 
-		if(num >= 150)
+		if(wood >= 150)
 			wood_resources[2].SetActive(true);
 		else
 			wood_resources[2].SetActive(false);
@@ -62,18 +62,18 @@ public class ResourcesManager : MonoBehaviour
 
 	public void UpdateStoneResources()
 	{
-		int num = int.Parse(AppPlayerPrefs.getValue("Stone", AppPlayerPrefs.PARAM_TYPE.INT));
-		if(num >= 50)
+		int stone = int.Parse(AppPlayerPrefs.getValue("Stone", AppPlayerPrefs.PARAM_TYPE.INT));
+		if(stone >= 50)
 			stone_resources[0].SetActive(true);
 		else
 			stone_resources[0].SetActive(false);
 		
-		if(num >= 100)
+		if(stone >= 100)
 			stone_resources[1].SetActive(true);
 		else
 			stone_resources[1].SetActive(false);
 		
-		if(num >= 150)
+		if(stone >= 150)
 			stone_resources[2].SetActive(true);
 		else
 			stone_resources[2].SetActive(false);
@@ -81,8 +81,8 @@ public class ResourcesManager : MonoBehaviour
 
 	public void UpdateCrystalResources()
 	{
-				int num = int.Parse(AppPlayerPrefs.getValue("Crystal", AppPlayerPrefs.PARAM_TYPE.INT));
-				crystal_controller.UpdateCrystal (num);
+				int crystal = int.Parse(AppPlayerPrefs.getValue("Crystal", AppPlayerPrefs.PARAM_TYPE.INT));
+				crystal_controller.UpdateCrystal (crystal);
 		}
 
 	/// <summary>
@@ -90,29 +90,29 @@ public class ResourcesManager : MonoBehaviour
 	/// </summary>
 	public void UpdateOtherResources()
 	{
-		int num = int.Parse(AppPlayerPrefs.getValue("Wheat", AppPlayerPrefs.PARAM_TYPE.INT));
-		num += int.Parse(AppPlayerPrefs.getValue("Gabbage", AppPlayerPrefs.PARAM_TYPE.INT));
-		num += int.Parse(AppPlayerPrefs.getValue("Sunflower", AppPlayerPrefs.PARAM_TYPE.INT));
-		num += int.Parse(AppPlayerPrefs.getValue("Carrot", AppPlayerPrefs.PARAM_TYPE.INT));
-		num += int.Parse(AppPlayerPrefs.getValue("Corn", AppPlayerPrefs.PARAM_TYPE.INT));
-		num += int.Parse(AppPlayerPrefs.getValue("Cotton", AppPlayerPrefs.PARAM_TYPE.INT));
-		num += int.Parse(AppPlayerPrefs.getValue("Pumpkin", AppPlayerPrefs.PARAM_TYPE.INT));
-		num += int.Parse(AppPlayerPrefs.getValue("Watermelon", AppPlayerPrefs.PARAM_TYPE.INT));
-		num += int.Parse(AppPlayerPrefs.getValue("Acorn", AppPlayerPrefs.PARAM_TYPE.INT));
-		num += int.Parse(AppPlayerPrefs.getValue("Pinion", AppPlayerPrefs.PARAM_TYPE.INT));
-		num += int.Parse(AppPlayerPrefs.getValue("Berry", AppPlayerPrefs.PARAM_TYPE.INT));
+		int total = int.Parse(AppPlayerPrefs.getValue("Wheat", AppPlayerPrefs.PARAM_TYPE.INT));
+		total += int.Parse(AppPlayerPrefs.getValue("Gabbage", AppPlayerPrefs.PARAM_TYPE.INT));
+		total += int.Parse(AppPlayerPrefs.getValue("Sunflower", AppPlayerPrefs.PARAM_TYPE.INT));
+		total += int.Parse(AppPlayerPrefs.getValue("Carrot", AppPlayerPrefs.PARAM_TYPE.INT));
+		total += int.Parse(AppPlayerPrefs.getValue("Corn", AppPlayerPrefs.PARAM_TYPE.INT));
+		total += int.Parse(AppPlayerPrefs.getValue("Cotton", AppPlayerPrefs.PARAM_TYPE.INT));
+		total += int.Parse(AppPlayerPrefs.getValue("Pumpkin", AppPlayerPrefs.PARAM_TYPE.INT));
+		total += int.Parse(AppPlayerPrefs.getValue("Watermelon", AppPlayerPrefs.PARAM_TYPE.INT));
+		total += int.Parse(AppPlayerPrefs.getValue("Acorn", AppPlayerPrefs.PARAM_TYPE.INT));
+		total += int.Parse(AppPlayerPrefs.getValue("Pinion", AppPlayerPrefs.PARAM_TYPE.INT));
+		total += int.Parse(AppPlayerPrefs.getValue("Berry", AppPlayerPrefs.PARAM_TYPE.INT));
 		
-		if(num >= 100)
+		if(total >= 100)
 			other_resources[0].SetActive(true);
 		else
 			other_resources[0].SetActive(false);
 		
-		if(num >= 300)
+		if(total >= 300)
 			other_resources[1].SetActive(true);
 		else
 			other_resources[1].SetActive(false);
 		
-		if(num >= 500)
+		if(total >= 500)
 			other_resources[2].SetActive(true);
 		else
 			other_resources[2].SetActive(false);

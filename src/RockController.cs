@@ -5,7 +5,7 @@ public class RockController : MonoBehaviour
 
 	public void RockBreak (Vector3 set_position) {
 		Debug.Log ("Rock break");
-		GameObject rock = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("rock")) as GameObject;
+		GameObject rock = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("rock"));
 		rock.transform.position = set_position;
 		rock.GetComponent<Rigidbody>().isKinematic = false;
 		// Dynamic on spawn; enableKinematic then handles switching it back.

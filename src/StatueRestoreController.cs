@@ -15,7 +15,7 @@ public class StatueRestoreController : MonoBehaviour
 
 	IEnumerator cureCharacter(Character character)
 	{
-		WishActivity.getInstance().updateCondition(1,1,1);		//Para gratitud
+		WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus,1,1);		//Para gratitud
 
 		while (true) {
 			character.cureCharacter (15);

@@ -293,19 +293,19 @@ public class Visor3DActivity : Activity {
 					Touch touch0 = Input.GetTouch (0);
 					Touch touch1 = Input.GetTouch (1);
 
-					float second_dist = 0;
+					float pinch_gain = 0;
 
 					// Pinch gain also falls with screen width: 0.0006 × 2000 / 1000 = 0.0012 per
 					// pixel at width 1000.
-					second_dist = 0.0006f * p_screen / Screen.width;
+					pinch_gain = 0.0006f * p_screen / Screen.width;
 
 					// The first pinch frame only records the finger distance, so zoom begins with
 					// the next frame.
 					if (distance_prev != 0f) {
 						if ((Vector2.Distance (new Vector2 (touch0.position.x, touch0.position.y), new Vector2 (touch1.position.x, touch1.position.y)) - distance_prev) > 0) {
-							zoom_value = ((Vector2.Distance (new Vector2 (touch0.position.x, touch0.position.y), new Vector2 (touch1.position.x, touch1.position.y)) - distance_prev) * second_dist);
+							zoom_value = ((Vector2.Distance (new Vector2 (touch0.position.x, touch0.position.y), new Vector2 (touch1.position.x, touch1.position.y)) - distance_prev) * pinch_gain);
 						} else if ((Vector2.Distance (new Vector2 (touch0.position.x, touch0.position.y), new Vector2 (touch1.position.x, touch1.position.y)) - distance_prev) < 0) {
-							zoom_value = ((Vector2.Distance (new Vector2 (touch0.position.x, touch0.position.y), new Vector2 (touch1.position.x, touch1.position.y))- distance_prev) * second_dist);
+							zoom_value = ((Vector2.Distance (new Vector2 (touch0.position.x, touch0.position.y), new Vector2 (touch1.position.x, touch1.position.y))- distance_prev) * pinch_gain);
 						} else {
 							zoom_value = 0;
 						}

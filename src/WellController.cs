@@ -31,11 +31,11 @@ public class WellController : MonoBehaviour
         // but the bucket already held offers a bucket of water.
         if (col.gameObject.name == "Character" && MainActivity.getInstance().actions_manager.selected_GO == gameObject)
         {
-            if (MainActivity.getInstance().tool_selected == 4)
+            if (MainActivity.getInstance().tool_selected == (int)ToolsGUI.TOOLS.TOOL_HAMMER)
             {
                 MainActivity.getInstance().showActionGUI(ActionsGUI.ACTION_TYPE.UPDATE);
             }
-            else if (MainActivity.getInstance().tool_selected != 9)
+            else if (MainActivity.getInstance().tool_selected != (int)ToolsGUI.TOOLS.TOOL_BUCKET)
             {
                 MainActivity.getInstance().showActionGUI(ActionsGUI.ACTION_TYPE.GET_WATER_BUCKET);
             }
@@ -49,7 +49,7 @@ public class WellController : MonoBehaviour
             current_water_buckets--;
             saveBuckets();
             SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.take_water, 0f, false, 0.3f);
-            WishActivity.getInstance().updateCondition(1, 11, 1); //cubo de agua
+            WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus, 11, 1); //cubo de agua
         }
     }
 

@@ -308,7 +308,7 @@ public class WishActivity : Activity
         types_current_wish[_type] += 1;
         types_current_wish_counter[_type] = 0;
         AppPlayerPrefs.recordValue("type" + _type + "_current_wish", types_current_wish[_type].ToString(), AppPlayerPrefs.PARAM_TYPE.INT);
-        AppPlayerPrefs.recordValue("type" + _type + "_current_wish_counter", 0.ToString(), AppPlayerPrefs.PARAM_TYPE.INT);
+        AppPlayerPrefs.recordValue("type" + _type + "_current_wish_counter", "0", AppPlayerPrefs.PARAM_TYPE.INT);
 
         // Past the end the index equals Count; it is still saved and only logged, so a later
         // checkWish on this chain would go past the list.
