@@ -241,12 +241,12 @@ public class ActionsGUI : Gui
 					// The mineral is rolled on open and kept in key_mineral so doAction grants the
 					// same one shown.
 					key_mineral = "Gold_Stone";
-					WishActivity.getInstance().updateCondition(1, 14, 1);
+					WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus, 14, 1);
 				}
 				else if (rand >= 5)
 				{
 					key_mineral = "Silver_Stone";
-					WishActivity.getInstance().updateCondition(1, 3, 1);
+					WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus, 3, 1);
 				}
 				else
 				{
@@ -343,15 +343,15 @@ public class ActionsGUI : Gui
 				string key = crystals[Random.Range(0, crystals.Count)];
 				// Random.Range with ints excludes the upper bound, so the bonus is 0 to 4 plus the
 				// dish count, e.g. 3 dishes give 3 to 7.
-				int num = Random.Range(0,5) + orders_gui.n_dishes;
+				int bonus_num = Random.Range(0,5) + orders_gui.n_dishes;
 
-				materials[1].transform.GetChild(0).GetComponent<Text>().text = num.ToString();
+				materials[1].transform.GetChild(0).GetComponent<Text>().text = bonus_num.ToString();
 				
 				materials[1].transform.GetChild(1).GetComponent<Image>().sprite = MainActivity.getInstance().main_GUI.getIcon(key);
 				
 				materials[1].SetActive(true);
 
-				MainActivity.getInstance().addNumObject(key, num, true);
+				MainActivity.getInstance().addNumObject(key, bonus_num, true);
 
 				ok_Btn.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 0f);
 				ko_Btn.gameObject.SetActive(false);
@@ -379,8 +379,8 @@ public class ActionsGUI : Gui
 					// materials[actual_level] is the cost of the next level, since build_level is
 					// 1-based; only three material slots exist, so a level needing more would
 					// overrun the array.
-					int num = MainActivity.getInstance().builds_manager.getBuild(build_type).materials[actual_level].Count;
-					for (int i=0; i<num; i++)
+					int num_materials = MainActivity.getInstance().builds_manager.getBuild(build_type).materials[actual_level].Count;
+					for (int i=0; i<num_materials; i++)
 					{
 						Text num_text = materials[i].transform.GetChild(0).GetComponent<Text>();
 						Mat mat = MainActivity.getInstance().builds_manager.getBuild(build_type).materials[actual_level][i];
@@ -481,7 +481,7 @@ public class ActionsGUI : Gui
 		else if (current_action_type == ACTION_TYPE.GET_WATER_BUCKET)
 		{
 			// Tool 9 is selected before taking the bucket so the character holds it.
-			Tools_GUI.selectTool(9);
+			Tools_GUI.selectTool((int)ToolsGUI.TOOLS.TOOL_BUCKET);
 			MainActivity.getInstance().actions_manager.selected_GO.GetComponent<WellController>().TakeWaterBucket();
 		}
 		else if (current_action_type == ACTION_TYPE.FISH)

@@ -47,7 +47,7 @@ public class ElementCounterAnim : MonoBehaviour
         canvas_group.alpha = 0f;
         LeanTween.value(this.gameObject, setAlpha, 0f, 1f, 0.3f);
         value.gameObject.SetActive(true);
-        icon.gameObject.gameObject.SetActive(true);
+        icon.gameObject.SetActive(true);
         yield return new WaitForSeconds(0.3f);
         change_value.gameObject.SetActive(true);
         // A gain floats up from y -35 to -18, a loss or zero drops down from -18 to -35.
@@ -73,7 +73,7 @@ public class ElementCounterAnim : MonoBehaviour
         LeanTween.value(this.gameObject, setAlpha, 1f, 0f, 0.3f);
         yield return new WaitForSeconds(0.3f);
         value.gameObject.SetActive(false);
-        icon.gameObject.gameObject.SetActive(false);
+        icon.gameObject.SetActive(false);
         b_showing = false;
     }
 

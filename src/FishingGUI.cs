@@ -126,7 +126,7 @@ public class FishingGUI : Gui {
 			if( fish_hook.anchoredPosition.x-10 <= fish_zone.anchoredPosition.x+fish_zone.sizeDelta.x ) {
 				capture_panel.SetActive(true);
 				
-				WishActivity.getInstance().updateCondition(1,12,1);
+				WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus,12,1);
 				
 				// A level 4 rod yields two fish, other levels one.
 				if(int.Parse(AppPlayerPrefs.getValue( "Fishing_Rod_level" , AppPlayerPrefs.PARAM_TYPE.INT))==4){

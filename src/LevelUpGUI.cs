@@ -61,14 +61,14 @@ public class LevelUpGUI : Gui {
 			
 			Analytics.GetInstance().SendEvent( "Improve hability" , "FORCE" );
 			
-			WishActivity.getInstance().updateCondition(1,5,1);
+			WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus,5,1);
 			
 		}else if(id_hability==2) {
 			MainActivity.getInstance().addNumObject("INTELLIGENCE",1,false);
 			
 			Analytics.GetInstance().SendEvent( "Improve hability" , "INTELLIGENCE" );
 			
-			WishActivity.getInstance().updateCondition(1,10,1);
+			WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus,10,1);
 			
 		}else if(id_hability==3) {
 			MainActivity.getInstance().addNumObject("AGILITY",1,false);
@@ -77,14 +77,14 @@ public class LevelUpGUI : Gui {
 			
 			Analytics.GetInstance().SendEvent( "Improve hability" , "AGILITY" );
 			
-			WishActivity.getInstance().updateCondition(1,22,1);
+			WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus,22,1);
 			
 		}else if(id_hability==4) {
 			MainActivity.getInstance().addNumObject("RESISTENCE",1,false);
 			
 			Analytics.GetInstance().SendEvent( "Improve hability" , "RESISTENCE" );
 			
-			WishActivity.getInstance().updateCondition(1,17,1);
+			WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus,17,1);
 		}
 		hide();
 	}

@@ -180,26 +180,26 @@ public class MainGUI : Gui {
 	
 	public void updateTool() {
 		tool.sprite = tool_sprites[MainActivity.getInstance().tool_selected-1];
-		if(MainActivity.getInstance().tool_selected==3){
+		if(MainActivity.getInstance().tool_selected==(int)ToolsGUI.TOOLS.TOOL_HOE){
 			TreeSeed_btn.SetActive(true);
 			text_plant_btn.text = Language.Get( "Plant" , "General" ).ToUpper();
 		}else {
 			TreeSeed_btn.SetActive(false);
 		}
-		if(MainActivity.getInstance().tool_selected==4){
+		if(MainActivity.getInstance().tool_selected==(int)ToolsGUI.TOOLS.TOOL_HAMMER){
 			Build_btn.SetActive(true);
 			text_build_btn.text = Language.Get( "Build" , "General" ).ToUpper();
 		}else {
 			Build_btn.SetActive(false);
 		}
-		if(MainActivity.getInstance().tool_selected==7){
+		if(MainActivity.getInstance().tool_selected==(int)ToolsGUI.TOOLS.TOOL_STAFF){
 			Magic_btn.SetActive(true);
 			text_magic_btn.text = Language.Get( "Spells" , "General" ).ToUpper();
 		}else {
 			Magic_btn.SetActive(false);
 		}
 		// With tool 9 the tool button can't be pressed.
-		if(MainActivity.getInstance().tool_selected==9){
+		if(MainActivity.getInstance().tool_selected==(int)ToolsGUI.TOOLS.TOOL_BUCKET){
 			Tool_btn.GetComponent<Button>().interactable = false;
 		}else {
 			Tool_btn.GetComponent<Button>().interactable = true;
@@ -282,7 +282,7 @@ public class MainGUI : Gui {
 			Character_dialog.SetActive(true);
 			Dialog_text.text = string.Empty;
 			if(character!=0) {
-				(Arco_emotion_icon).GetComponent<Image>().sprite = Merchant_sprites[character-1];
+				Arco_emotion_icon.sprite = Merchant_sprites[character-1];
 			}
 			StartCoroutine( TypeText( message ) );
 		}else{
@@ -313,8 +313,8 @@ public class MainGUI : Gui {
 			
 			// Writes about one letter every 0.03 seconds; after the last letter the box stays up
 			// for 2.5 seconds before fading out.
-			float ini_time = Time. time;
-			while(Time. time-ini_time < 0.03f){
+			float letter_start = Time. time;
+			while(Time. time-letter_start < 0.03f){
 				yield return new WaitForEndOfFrame ();
 			}
 			

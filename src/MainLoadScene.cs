@@ -58,7 +58,7 @@ public class MainLoadScene : MonoBehaviour
     void Awake()
     {
         // Keeps the device awake during the long load and intro texts.
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         setResolution(1200);
     }

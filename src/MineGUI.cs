@@ -62,7 +62,7 @@ public class MineGUI : Gui {
 		// Random.Range with int arguments returns an int from 200 to 499; it then decays by 100
 		// per second until it falls to 10 or below.
 		float speed = Random.Range(200, 500);
-		int num = 0;
+		int quantity = 0;
         SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.create_tool, 0f, true, 0.5f);
 
         while (speed > 10)
@@ -84,42 +84,42 @@ public class MineGUI : Gui {
 		if (angle < 22.5f) {
 			key = "Gold";
 			dest = 0;
-			num = 2;
+			quantity = 2;
 		} else if (angle >= 22.5f && angle < 67.5f) {
 			key = "Silver";
 			dest = 45;
-			num = 2;
+			quantity = 2;
 		} else if (angle >= 67.5f && angle < 112.5f) {
 			key = "Silver_Stone";
 			dest = 90;
-			num = 4;
+			quantity = 4;
 		} else if (angle >= 112.5f && angle < 157.5f) {
 			key = "Gold_Stone";
 			dest = 135;
-			num = 5;
+			quantity = 5;
 		} else if (angle >= 157.5f && angle < 202.5f) {
 			key = "Metal";
 			dest = 180;
-			num = 4;
+			quantity = 4;
 		} else if (angle >= 202.5f && angle < 247.5f) {
 			key = "Gold_Stone";
 			dest = 225;
-			num = 4;
+			quantity = 4;
 		} else if (angle >= 247.5f && angle < 292.5f) {
 			key = "Metal";
 			dest = 270;
-			num = 10;
+			quantity = 10;
 		} else if (angle >= 292.5f && angle < 337.5f) {
 			key = "Silver_Stone";
 			dest = 315;
-			num = 5;
+			quantity = 5;
 		} else if (angle >= 337.5f) {
 			key = "Gold";
 			dest = 360;
-			num = 2;
+			quantity = 2;
 		}
 
-		Debug.Log (key +" "+ num);
+		Debug.Log (key +" "+ quantity);
 
 		// Turn toward the nearest sector centre: back when past it, forward otherwise.
 		int sign = 1;
@@ -143,11 +143,11 @@ public class MineGUI : Gui {
         if (Random.Range(0, 5) == 0)
         {
             MainActivity.getInstance().actions_GUI.mine_reward_type = key;
-            MainActivity.getInstance().actions_GUI.mine_reward_num = num;
+            MainActivity.getInstance().actions_GUI.mine_reward_num = quantity;
 
             MainActivity.getInstance().actions_GUI.showAction(ActionsGUI.ACTION_TYPE.MINE_REWARD);
         }
-        MainActivity.getInstance().addNumObject(key, num, true);
+        MainActivity.getInstance().addNumObject(key, quantity, true);
 
 
         mine_controller.startWait();

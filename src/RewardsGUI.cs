@@ -157,20 +157,20 @@ public class RewardsGUI : Gui
             day = 19;           
         }
      
-        System.DateTime b = new System.DateTime(
+        System.DateTime last_visit = new System.DateTime(
             year,
             month,
             day);  
 
         // Midnight values on both dates, so diff.Days counts calendar days, not 24-hour periods.
-        System.DateTime a = new System.DateTime(
+        System.DateTime today = new System.DateTime(
             System.DateTime.Today.Year,
             System.DateTime.Today.Month,
             System.DateTime.Today.Day);
           
        
-        System.TimeSpan diff = a.Subtract(b);
-        int num_days = (int)(diff.Days);
+        System.TimeSpan diff = today.Subtract(last_visit);
+        int num_days = diff.Days;
 
         // Exactly one day since the last visit continues the streak; count_day is the number of
         // rewards already given, so 0 shows day 1.

@@ -14,6 +14,6 @@ public class ScaleOnEnable : MonoBehaviour
     {
         // Starts from zero and eases up to the original scale over 0.5s.
         gameObject.transform.localScale = new Vector3(0, 0, 0);
-        LeanTween.scale(gameObject, new Vector3(orig_scale.x, orig_scale.y, orig_scale.z), 0.5f).setEase(LeanTweenType.easeInOutQuad);
+        LeanTween.scale(gameObject, orig_scale, 0.5f).setEase(LeanTweenType.easeInOutQuad);
     }
 }

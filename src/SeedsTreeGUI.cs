@@ -22,7 +22,7 @@ public class SeedsTreeGUI : Gui {
     private int num_active_elements;//Número de los elementos activos
 
     // Ids que los botones pasan a plantTree, en el orden de objects_keys: árboles < 10, flores >= 10
-    // (Character.waitPlanTree los decodifica así).
+    // (Character.waitPlantTree los decodifica así).
     public enum TREES { PINE, ENCINE, BUSH, CHERRY }
     public enum FLOWERS { DAISY = 10, ROSE, BLUE_TEAR }
 
@@ -114,18 +114,18 @@ public class SeedsTreeGUI : Gui {
         num_active_elements = 0;
         for (int i = 0; i < layout_objects.Length; i++)
         {
-            int v = MainActivity.getInstance().getNumObject(objects_keys[i]);
+            int num_object = MainActivity.getInstance().getNumObject(objects_keys[i]);
 
 
 
-            if (v == 0)
+            if (num_object == 0)
             {
                 layout_objects[i].SetActive(false);
             }
             else
             {
                 layout_objects[i].SetActive(true);
-                objects_counter[i].text = v.ToString();
+                objects_counter[i].text = num_object.ToString();
                 num_active_elements++;
             }
 

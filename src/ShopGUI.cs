@@ -216,8 +216,7 @@ public class ShopGUI : Gui {
         en el GUI el objeto pierde su referencia*/
         for (int i = 0; i < buyer_slots.Length; i++)
         {
-            GameObject GO = buyer_slots[i];
-            buyer_slots[i].GetComponent<ShopSlot>().gameobject_slot = GO;
+            buyer_slots[i].GetComponent<ShopSlot>().gameobject_slot = buyer_slots[i];
         }
 
         
@@ -508,18 +507,18 @@ public class ShopGUI : Gui {
         if (number_coins >= 1000)
         {
             coins = (number_coins / 1000).ToString() + ",";
-            int a = number_coins % 1000;
-            if (a < 10)
+            int remainder = number_coins % 1000;
+            if (remainder < 10)
             {
-                coins = coins + "00" + a.ToString();
+                coins = coins + "00" + remainder.ToString();
             }
-            else if (a < 100)
+            else if (remainder < 100)
             {
-                coins = coins + "0" + a.ToString();
+                coins = coins + "0" + remainder.ToString();
             }
             else
             {
-                coins += a.ToString();
+                coins += remainder.ToString();
             }
         }
         else
@@ -579,13 +578,13 @@ public class ShopGUI : Gui {
                     if (products_to_sell[i].key == "Stone")
                     {
                         /*enviar wish de vender stone */
-                        WishActivity.getInstance().updateCondition(1, 23, products_to_sell[i].number);
+                        WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus, 23, products_to_sell[i].number);
                     }
                 }
                 // Filling all 8 basket slots in one sale counts toward its own wish.
                 if(products_to_sell.Count == 8)
                 {
-                    WishActivity.getInstance().updateCondition(1, 32, 1);
+                    WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus, 32, 1);
                 }
                 SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.coin_increase);
             }else if(merchant_mode == "Buyer")
@@ -611,7 +610,7 @@ public class ShopGUI : Gui {
                         // Buyer list shows.
                         Craft_GUI.merchant_filters[id_merchant-1][ Craft_GUI.getMerchantFilterId(id_merchant, products_to_sell[i].key) ] -= products_to_sell[i].number;
                     }else if(getMagicBookValue(products_to_sell[i].key) != -1){
-                        WishActivity.getInstance().updateCondition(1, 33, 1);
+                        WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus, 33, 1);
                         // Each magic book enables the potion recipe named after it.
                         if (products_to_sell[i].key == magic_books[0])
                         {
@@ -634,7 +633,7 @@ public class ShopGUI : Gui {
                     else if (getCookingBookValue(products_to_sell[i].key) != -1)
                     {
 
-                        WishActivity.getInstance().updateCondition(1, 25, 1);
+                        WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus, 25, 1);
                         // Recording the enabled flag stops this book from being offered again.
                         if (products_to_sell[i].key == cooking_books[0])
                         {
@@ -663,15 +662,15 @@ public class ShopGUI : Gui {
         }
         if (id_merchant == 1)
         {
-            WishActivity.getInstance().updateCondition(1, 27, 1);
+            WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus, 27, 1);
         }
         else if (id_merchant == 2)
         {
-            WishActivity.getInstance().updateCondition(1, 16, 1);
+            WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus, 16, 1);
         }
         else if (id_merchant == 3)
         {
-            WishActivity.getInstance().updateCondition(1, 20, 1);
+            WishActivity.getInstance().updateCondition(Wish.CONDITION_TYPE.Bonus, 20, 1);
         }
         hide();
     }
