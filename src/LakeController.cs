@@ -32,7 +32,7 @@ public class LakeController : MonoBehaviour
              // to 0..600.
              lily_time = int.Parse(AppPlayerPrefs.getValue("lily_time", AppPlayerPrefs.PARAM_TYPE.INT));
             lily_time += MainActivity.getInstance().last_ini_seconds;
-            StartCoroutine(waitToReady(Mathf.Clamp(Params.FIELD_GROWING_TIME2 - lily_time, 0, Params.FIELD_GROWING_TIME2)));
+            StartCoroutine(waitToReady(lilyTimeLeft()));
         }       
     }
 
@@ -63,7 +63,7 @@ public class LakeController : MonoBehaviour
         // has.
         StopAllCoroutines();
         if (b_lily_seeds && !b_ready_lily_flower)
-            StartCoroutine(waitToReady(Mathf.Clamp(Params.FIELD_GROWING_TIME2 - lily_time, 0, Params.FIELD_GROWING_TIME2)));
+            StartCoroutine(waitToReady(lilyTimeLeft()));
         StartCoroutine(waitForFishing());
     }
 
@@ -170,6 +170,14 @@ public class LakeController : MonoBehaviour
         MainActivity.getInstance().addNumObject("Water_lily");
         MainActivity.getInstance().addNumObject("Alga");
         water_lily_GO.SetActive(false);
+    }
+
+    /// <summary>
+    /// The growth wait still left after lily_time seconds, clamped to 0..FIELD_GROWING_TIME2.
+    /// </summary>
+    float lilyTimeLeft()
+    {
+        return Mathf.Clamp(Params.FIELD_GROWING_TIME2 - lily_time, 0, Params.FIELD_GROWING_TIME2);
     }
 
     /// <summary>
