@@ -208,8 +208,9 @@ public class Session
 		// Turns the planet (one-finger drags, as a player would) until the object faces the camera; the planet
 		// itself (centred at the origin) is tapped unturned, at the middle of its disc.
 		bool whole = Geometry.Centre(col).sqrMagnitude < 1e-6f;
-		for (int i = 0; i < 3 && !whole && !(Facing(Geometry.Centre(col)) && Picked(Geometry.Centre(col)) == go); i++)
+		for (int i = 0; i < 3 && !whole && col != null && !(Facing(Geometry.Centre(col)) && Picked(Geometry.Centre(col)) == go); i++)
 			TurnToward(Geometry.Centre(col));
+		if (col == null) { Console.WriteLine("tap: no visible object at " + path); return; }
 		Vector3 c = Geometry.Centre(col);
 		GameObject picked = Picked(c);
 		if (picked != go) Console.WriteLine("tap: " + path + " is hidden behind " + (picked == null ? "nothing" : PathOf(picked.transform)));
